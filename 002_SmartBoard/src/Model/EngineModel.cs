@@ -1,0 +1,682 @@
+using SmartBoard.External;
+using SmartBoard.ViewModel;
+using Microsoft.Win32;
+using PdfSharp.Drawing;
+using PdfSharp.Pdf;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+
+namespace SmartBoard.Model
+  {
+  public class EngineModel : ModelBase
+    {
+    #region Enum
+    public enum ShotTypes { NowPage, AllPage, Range }
+    #endregion
+
+    #region Property
+    public ToolPenWindowViewModel PenWindowViewModel { get; set; }
+    public ToolEraseWindowViewModel EraseWindowViewModel { get; set; }
+    public ToolTextWindowViewModel TextWindowViewModel { get; set; }
+    public IndicatorWindowViewModel IndicatorWindowViewModel { get; set; }
+    public TabAreaViewModel TabAreaViewModel { get; set; }
+
+    private bool _isBackgroundStart = false;
+    public bool IsBackgroundStart
+      {
+      get { return _isBackgroundStart; }
+      set { _isBackgroundStart = value; }
+      }
+
+    private bool _isExit = false;
+    public bool IsExit
+      {
+      get { return _isExit; }
+      set
+        {
+        if (_isExit == value) return;
+        _isExit = value;
+
+        if (value)
+          {
+          NewDocument();
+          IsHalf = false;
+          this.InkCanvas.UpdateLayout();
+          Common.Utils.DoEvent();
+          Common.Utils.DoEvent();
+
+          Common.Engine.UpdateConfig(true);
+          }
+
+        OnPropertyChanged("IsExit");
+        Common.Utils.DoEvent();
+        this.InkCanvas.UpdateLayout();
+        IsHomepageRefresh = true;
+        }
+      }
+
+    public bool IsHomepageRefresh { get; set; }
+
+    private bool _isLoaded = false;
+    public bool IsLoaded
+      {
+      get { return _isLoaded; }
+      set
+        {
+        _isLoaded = value;
+        OnPropertyChanged("IsLoaded");
+        }
+      }
+
+
+    private DocumentModel _nowDocumentModel = null;
+    public DocumentModel NowDocumentModel
+      {
+      get { return _nowDocumentModel; }
+      set
+        {
+        _nowDocumentModel = value;
+        OnPropertyChanged("NowDocumentModel");
+        }
+      }
+
+    private ExtendedInkCanvas.ExtendedInkCanvas _inkCanvas = null;
+    public ExtendedInkCanvas.ExtendedInkCanvas InkCanvas
+      {
+      get { return _inkCanvas; }
+      set
+        {
+        _inkCanvas = value;
+        UpdatePen(SelectedPen);
+        UpdateEraser();
+
+        SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
+        }
+      }
+
+    private ExtendedInkCanvas.ExtendedInkCanvas _hiddenInkCanvas = null;
+    public ExtendedInkCanvas.ExtendedInkCanvas HiddenInkCanvas
+      {
+      get { return _hiddenInkCanvas; }
+      set { _hiddenInkCanvas = value; }
+      }
+
+    private void TouchControl_PalmTouch(object sender, TouchControl.PalmTouchEventArgs e)
+      {
+      if (IsPTMateMode == false && Common.Utils.TopWindow.IsActive)
+        this.InkCanvas.SendPalmErase(e.Flag, e.X, e.Y, e.Width, e.Height);
+      }
+
+    private TouchControl _touchControl = new TouchControl();
+    public TouchControl TouchControl
+      {
+      get { return _touchControl; }
+      }
+
+    public ScrollViewer ScrollViewer { get; set; }
+
+    private PenModel _selectedPen = null;
+    public PenModel SelectedPen
+      {
+      get
+        {
+        if (_selectedPen == null)
+          _selectedPen = PenWindowViewModel.GetDefaultPen();
+
+        return _selectedPen;
+        }
+      set
+        {
+        _selectedPen = value;
+        OnPropertyChanged("SelectedPen");
+
+        UpdatePen(SelectedPen);
+        SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
+        SelectedPenNumber = 1;
+        }
+      }
+
+    private PenModel _selectedPen2 = null;
+    public PenModel SelectedPen2
+      {
+      get
+        {
+        if (_selectedPen2 == null)
+          _selectedPen2 = PenWindowViewModel.GetDefaultPen2();
+
+        return _selectedPen2;
+        }
+      set
+        {
+        _selectedPen2 = value;
+        OnPropertyChanged("SelectedPen2");
+
+        UpdatePen(SelectedPen2);
+        SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
+        SelectedPenNumber = 2;
+        }
+      }
+
+    private ExtendedInkCanvas.ExtendedInkCanvas.EditingMode _selectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
+    public ExtendedInkCanvas.ExtendedInkCanvas.EditingMode SelectedEditingMode
+      {
+      get { return _selectedEditingMode; }
+      set
+        {
+        _selectedEditingMode = value;
+        OnPropertyChanged("SelectedEditingMode");
+        }
+      }
+
+    private int _selectedPenNumber = 1;
+    public int SelectedPenNumber
+      {
+      get { return _selectedPenNumber; }
+      set
+        {
+        _selectedPenNumber = 0;
+        OnPropertyChanged("SelectedPenNumber");
+
+        _selectedPenNumber = value;
+        OnPropertyChanged("SelectedPenNumber");
+        }
+      }
+
+    private bool _isHalf = false;
+    public bool IsHalf
+      {
+      get { return _isHalf; }
+      set
+        {
+        _isHalf = value;
+        OnPropertyChanged("IsHalf");
+        }
+      }
+
+    private double _uiOpacity = 1.0;
+    public double UIOpacity
+      {
+      get { return _uiOpacity; }
+      set
+        {
+        _uiOpacity = value;
+        OnPropertyChanged("UIOpacity");
+        }
+      }
+
+    private double _initWidth = 0;
+    public double InitWidth
+      {
+      get { return _initWidth; }
+      set
+        {
+        _initWidth = value;
+        OnPropertyChanged("InitWidth");
+        }
+      }
+
+    private double _initHeight = 0;
+    public double InitHeight
+      {
+      get { return _initHeight; }
+      set
+        {
+        _initHeight = value;
+        OnPropertyChanged("InitHeight");
+        }
+      }
+
+    private bool _isHideToolbar = true;
+    public bool IsHideToolbar
+      {
+      get { return _isHideToolbar; }
+      set
+        {
+        _isHideToolbar = value;
+        OnPropertyChanged("IsHideToolbar");
+        }
+      }
+
+    private bool _isRightToolbar = false;
+    public bool IsRightToolbar
+      {
+      get { return _isRightToolbar; }
+      set
+        {
+        _isRightToolbar = value;
+        OnPropertyChanged("IsRightToolbar");
+
+        IsHideToolbar = false;
+        }
+      }
+
+    private bool _isSwitchEnable = true;
+    public bool IsSwitchEnable
+      {
+      get { return _isSwitchEnable; }
+      set
+        {
+        _isSwitchEnable = value;
+        OnPropertyChanged("IsSwitchEnable");
+        }
+      }
+
+    private bool _isPTMateMode = false;
+    public bool IsPTMateMode
+      {
+      get { return _isPTMateMode; }
+      set
+        {
+        if (value == false)
+          Common.PTEngine.Clear();
+
+        _isPTMateMode = value;
+        OnPropertyChanged("IsPTMateMode");
+        }
+      }
+
+    public bool IsModal { get; set; }
+    #endregion
+
+    #region Constructor
+    public EngineModel()
+      {
+      NowDocumentModel = new DocumentModel();
+      RefreshToolbarPosition();
+      }
+    #endregion
+
+    #region Method
+    private void RefreshToolbarPosition()
+      {
+      if (Common.Config.ToolbarPosition == 0)
+        IsRightToolbar = false;
+      else
+        IsRightToolbar = true;
+      }
+
+    public void NewDocument()
+      {
+      NowDocumentModel.Dispose();
+      NowDocumentModel = null;
+      NowDocumentModel = new DocumentModel();
+      }
+
+    public bool SaveDocument(object window)
+      {
+      Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
+      dlg.InitialDirectory = Common.Config.SaveDirectory;
+      dlg.Filter = "SmartBoard File (*.hsm)|*.hsm|PDF File (*.pdf)|*.pdf|JPEG Image File (*.jpg)|*.jpg";
+      dlg.FileName = String.Format("MeetingMate {0}", Common.Config.FileSeq);
+
+      if (dlg.ShowDialog((Window)window).Value)
+        {
+        bool result = SaveDocument(dlg.FileName);
+
+        Common.Config.FileSeq++;
+
+        return result;
+        }
+      else
+        return false;
+      }
+
+    public List<BitmapSource> GetPageShots(ShotTypes shotType, int startPage = 1, int endPage = 1)
+      {
+      List<BitmapSource> Shots = new List<BitmapSource>();
+
+      if (shotType == ShotTypes.NowPage)
+        {
+        HiddenInkCanvas.NowDataModel = NowDocumentModel.SelectedTab.SelectedScene.DataModel;
+        Shots.Add(HiddenInkCanvas.CreateRender());
+        }
+      else if (shotType == ShotTypes.AllPage)
+        {
+        foreach (var scene in NowDocumentModel.SelectedTab.Scenes)
+          {
+          HiddenInkCanvas.NowDataModel = scene.DataModel;
+          Shots.Add(HiddenInkCanvas.CreateRender());
+          }
+        }
+      else
+        {
+        if (endPage > NowDocumentModel.SelectedTab.Scenes.Count)
+          endPage = NowDocumentModel.SelectedTab.Scenes.Count;
+
+        for (int i = startPage - 1; i < endPage; i++)
+          {
+          HiddenInkCanvas.NowDataModel = NowDocumentModel.SelectedTab.Scenes[i].DataModel;
+          Shots.Add(HiddenInkCanvas.CreateRender());
+          }
+        }
+
+      return Shots;
+      }
+
+    public bool CreatePDF(string filePath, ShotTypes type, int startPage = 1, int endPage = 1)
+      {
+      using (PdfDocument document = new PdfDocument())
+        {
+        List<BitmapSource> imgs = GetPageShots(type, startPage, endPage);
+
+        IndicatorWindowViewModel.ProgressTotal = imgs.Count;
+        IndicatorWindowViewModel.ProgressNow = 0;
+        IndicatorWindowViewModel.IsVisible = true;
+
+        foreach (BitmapSource bmp in imgs)
+          {
+          PdfPage page = document.AddPage();
+
+          page.Size = PdfSharp.PageSize.A4;
+          page.Width = XUnit.FromCentimeter(Common.Utils.PxToCm(InkCanvas.ActualHeight));
+          page.Height = XUnit.FromCentimeter(Common.Utils.PxToCm(InkCanvas.ActualWidth));
+          page.Width = (double)page.Width / 2;
+          page.Height = (double)page.Height / 2;
+
+          if (InkCanvas.ActualWidth > InkCanvas.ActualHeight)
+            page.Orientation = PdfSharp.PageOrientation.Landscape;
+          else
+            page.Orientation = PdfSharp.PageOrientation.Portrait;
+
+          using (XGraphics gfx = XGraphics.FromPdfPage(page))
+            {
+            var pageSize = gfx.PageSize;
+            double pageXSize = pageSize.Width;
+            double pageYSize = gfx.PageSize.Height;
+
+            using (XImage image = XImage.FromBitmapSource(bmp))
+              {
+              double pixelWidth = image.PixelWidth;
+              double pixelHeight = image.PixelHeight;
+
+              if (image.PixelWidth > pageXSize || image.PixelHeight > pageYSize)
+                {
+                if (image.PixelWidth > image.PixelHeight)
+                  {
+                  pixelHeight = image.PixelHeight * (pageXSize / image.PixelWidth);
+                  pixelWidth = pageXSize;
+                  }
+                else
+                  {
+                  pixelWidth = image.PixelWidth * (pageYSize / image.PixelHeight);
+                  pixelHeight = pageYSize;
+                  }
+                }
+
+              gfx.DrawImage(image, 0, 0, pixelWidth, pixelHeight);
+
+              IndicatorWindowViewModel.ProgressNow += 1;
+              }
+            }
+          }
+
+        document.Save(filePath);
+        }
+
+      IndicatorWindowViewModel.IsVisible = false;
+      return true;
+      }
+
+    public bool SaveDocument(string filePath)
+      {
+      try
+        {
+        if (Common.Utils.GetExtType(filePath) == Common.Utils.FileTypes.JPEG)
+          {
+          this.IndicatorWindowViewModel.ProgressTotal = this.NowDocumentModel.SelectedTab.Scenes.Count;
+          this.IndicatorWindowViewModel.ProgressNow = 0;
+          this.IndicatorWindowViewModel.IsVisible = true;
+
+          var dir = System.IO.Path.GetDirectoryName(filePath);
+          var filename = System.IO.Path.GetFileNameWithoutExtension(filePath);
+          var folder = System.IO.Path.Combine(dir, filename);
+
+          System.IO.Directory.CreateDirectory(folder);
+
+          int seq = 1;
+          foreach (SceneModel model in this.NowDocumentModel.SelectedTab.Scenes)
+            {
+            this.HiddenInkCanvas.NowDataModel = model.DataModel;
+
+            var render = this.HiddenInkCanvas.CreateRender();
+
+            var encoder = new JpegBitmapEncoder();
+
+            var frame = BitmapFrame.Create(render);
+
+            encoder.Frames.Add(frame);
+            encoder.QualityLevel = 90;
+
+            var slideFilename = String.Format("{0}-{1}.jpg", filename, seq);
+            var slideFilePath = System.IO.Path.Combine(folder, slideFilename);
+
+            using (var stream = System.IO.File.Open(slideFilePath, System.IO.FileMode.Create))
+              encoder.Save(stream);
+
+            this.IndicatorWindowViewModel.ProgressNow += 1;
+
+            seq++;
+            }
+
+          this.IndicatorWindowViewModel.IsVisible = false;
+          }
+        else if (Common.Utils.GetExtType(filePath) == Common.Utils.FileTypes.PDF)
+          this.CreatePDF(filePath, ShotTypes.AllPage, 1, 1);
+        else
+          {
+          BinaryFormatter formatter = new BinaryFormatter();
+
+          using (Stream stream = File.Open(filePath, FileMode.OpenOrCreate))
+            formatter.Serialize(stream, NowDocumentModel);
+          }
+        }
+      catch (Exception ex)
+        {
+        IndicatorWindowViewModel.IsVisible = false;
+        Common.Utils.MessageBox(ex.ToString(), MessageBoxButton.OK);
+
+        return false;
+        }
+
+      return true;
+      }
+
+    public void LoadDocument(object window)
+      {
+      OpenFileDialog dlg = new OpenFileDialog();
+      dlg.Filter = "All supported files (*.hsm, *.ppt, *.pptx)|*.hsm;*.ppt;*.pptx|SmartBoard File (*.hsm)|*.hsm|PowerPoint File (*.ppt, *.pptx)|*.ppt;*.pptx";
+      dlg.InitialDirectory = Common.Config.OpenDirectory;
+
+      if (dlg.ShowDialog((Window)window).Value)
+        LoadDocument(dlg.FileName);
+      }
+
+    public async void LoadDocument(string filePath)
+      {
+      try
+        {
+        if (Common.Utils.GetExtType(filePath) == Common.Utils.FileTypes.PowerPoint)
+          {
+          if (NowDocumentModel.CanTabAdd == false)
+            {
+            IndicatorWindowViewModel.IsVisible = false;
+            Common.Utils.MessageBox(Common.Lang.StringData["AlertMaxTab"], MessageBoxButton.OK);
+            return;
+            }
+
+          Action<int, int> action = (now, count) =>
+          {
+            IndicatorWindowViewModel.IsVisible = true;
+            Common.Engine.IndicatorWindowViewModel.UpdateProgress(now, count);
+          };
+
+          List<string> imgs = await External.ExternalControl.PPTToPng(filePath, Common.Utils.GetTempPath(), action);
+
+          NowDocumentModel.TabAdd("- PPT", true);
+          NowDocumentModel.SelectedTab = NowDocumentModel.Tabs.LastOrDefault();
+
+
+          foreach (string imagePath in imgs)
+            {
+            NowDocumentModel.SelectedTab.SelectedScene = NowDocumentModel.SelectedTab.Scenes.LastOrDefault();
+            InkCanvas.SetBackground2(imagePath);
+            InkCanvas.CreateThumbRender(true, true);
+            NowDocumentModel.SelectedTab.SceneAdd(true);
+            }
+
+          NowDocumentModel.SelectedTab.SelectedScene = NowDocumentModel.SelectedTab.Scenes.FirstOrDefault();
+          NowDocumentModel.SelectedTab.SceneRemove(NowDocumentModel.SelectedTab.Scenes.LastOrDefault());
+          GC.Collect();
+          GC.WaitForPendingFinalizers();
+          GC.Collect();
+          GC.WaitForPendingFinalizers();
+          }
+        else
+          {
+          IndicatorWindowViewModel.ProgressNow = 0;
+          IndicatorWindowViewModel.ProgressTotal = 0;
+          IndicatorWindowViewModel.IsVisible = true;
+
+          NowDocumentModel.Dispose();
+
+          BinaryFormatter formatter = new BinaryFormatter();
+
+          using (Stream stream = File.Open(filePath, FileMode.Open, FileAccess.Read))
+            {
+            NowDocumentModel = (DocumentModel)formatter.Deserialize(stream);
+            NowDocumentModel.DeserializeComplete();
+            }
+          }
+
+        IndicatorWindowViewModel.IsVisible = false;
+        }
+      catch (Exception ex)
+        {
+        IndicatorWindowViewModel.IsVisible = false;
+        Common.Utils.MessageBox(ex.ToString(), MessageBoxButton.OK);
+        }
+      }
+
+    public void UpdatePen(PenModel penModel)
+      {
+      InkCanvas.DefaultDrawingAttributes.StylusTip = StylusTip.Ellipse;
+
+      if (penModel.IsBrush)
+        {
+        InkCanvas.DefaultDrawingAttributes.StylusTip = StylusTip.Rectangle;
+
+        Matrix m = Matrix.Identity;
+        m.Skew(-45, 0);
+        InkCanvas.DefaultDrawingAttributes.StylusTipTransform = m;
+        }
+      else
+        {
+        Matrix m = Matrix.Identity;
+        InkCanvas.DefaultDrawingAttributes.StylusTipTransform = m;
+        }
+
+      InkCanvas.DefaultDrawingAttributes.IsHighlighter = penModel.IsHighlighter;
+      InkCanvas.DefaultDrawingAttributes.Width = penModel.ThickWidth;
+      InkCanvas.DefaultDrawingAttributes.Height = penModel.ThickHeight;
+      InkCanvas.DefaultDrawingAttributes.Color = penModel.SelectedColor.Color;
+      InkCanvas.UpdateRendererAttributes();
+      }
+
+    public void UpdateEraser()
+      {
+      ExtendedInkCanvas.ExtendedInkCanvas.EraserMode eraserMode = default(ExtendedInkCanvas.ExtendedInkCanvas.EraserMode);
+
+      if (EraseWindowViewModel.SelectedEraser.EraserType == EraserModel.EraserTypes.Clear)
+        {
+        if (InkCanvas != null)
+          InkCanvas.ClearObject();
+
+        return;
+        }
+      else if (EraseWindowViewModel.SelectedEraser.EraserType == EraserModel.EraserTypes.Stroke)
+        eraserMode = ExtendedInkCanvas.ExtendedInkCanvas.EraserMode.StrokeErase;
+      else if (EraseWindowViewModel.SelectedEraser.EraserType == EraserModel.EraserTypes.Area)
+        eraserMode = ExtendedInkCanvas.ExtendedInkCanvas.EraserMode.PointErase;
+
+      if (InkCanvas != null)
+        InkCanvas.SetEraser(eraserMode, EraseWindowViewModel.SelectedEraser.EraserSize);
+
+
+      SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.EraseByStroke;
+      }
+
+    public void Exit()
+      {
+      IsExit = true;
+
+      INFRA.WINAPI.EmptyWorkingSet(Process.GetCurrentProcess().Handle);
+      }
+
+    public void ForceExit()
+      {
+      System.Windows.Application.Current.Dispatcher.InvokeShutdown();
+      }
+
+    internal void RaiseOnShow()
+      {
+      IsExit = false;
+      }
+
+    public void UpdateConfig(bool init = false)
+      {
+      if (init)
+        {
+        if (Common.Config.UseOldTouchMode)
+          this.InkCanvas.UseOldTouchMode = Common.Config.UseOldTouchMode;
+
+        this.InkCanvas.UsePressure = Common.Config.UsePressure;
+        Common.PTEngine.InkCanvas.UsePressure = Common.Config.UsePressure;
+
+        Common.Config.MonitorInit();
+        EraseWindowViewModel.SelectedEraser = Common.Config.Eraser;
+        SelectedPen2 = PenWindowViewModel.GetDefaultPen2();
+        SelectedPen = PenWindowViewModel.GetDefaultPen();
+
+        RefreshToolbarPosition();
+        Common.Config.VersionCheck(true);
+        }
+
+      //InkCanvas Config
+      this._inkCanvas.DefaultFontFamily = Common.Config.Font;
+      this._inkCanvas.DefaultFontSize = Common.Config.FontSize;
+      this._inkCanvas.Cursor = null;
+      this._inkCanvas.UseCursor = Common.Config.UseMouseCursor;
+      this._inkCanvas.UsePalmErase = Common.Config.UseHandEraser;
+      Common.PTEngine.InkCanvas.UsePalmErase = Common.Config.UseHandEraser;
+      if (Common.Config.MonitorOff)
+        {
+        var offtime = 5;
+
+        if (Common.Config.MonitorOffTimeIndex == 0) offtime = 5;
+        else if (Common.Config.MonitorOffTimeIndex == 1) offtime = 10;
+        else if (Common.Config.MonitorOffTimeIndex == 2) offtime = 20;
+        else if (Common.Config.MonitorOffTimeIndex == 3) offtime = 30;
+        else if (Common.Config.MonitorOffTimeIndex == 4) offtime = 40;
+        else if (Common.Config.MonitorOffTimeIndex == 5) offtime = 50;
+        else if (Common.Config.MonitorOffTimeIndex == 6) offtime = 60;
+        else if (Common.Config.MonitorOffTimeIndex == 7) offtime = 120;
+        else if (Common.Config.MonitorOffTimeIndex == 8) offtime = 180;
+        else if (Common.Config.MonitorOffTimeIndex == 9) offtime = 240;
+
+        ExternalControl.Instance.SetDisplayTimeout(offtime);
+        }
+      else
+        ExternalControl.Instance.SetDisplayTimeout(0);
+      }
+    #endregion
+    }
+  }
