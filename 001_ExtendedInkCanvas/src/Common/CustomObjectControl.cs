@@ -59,7 +59,7 @@ namespace ExtendedInkCanvas.Common
             // "gridRoot".
             CustomObjectModel model = (CustomObjectModel)this.DataContext;
             Grid templateRoot = (Grid)GetTemplateChild("gridRoot");
-            if (model.CustomObjectType == CustomObjectTypes.Ink)
+            if (model.CustomObjectType == CustomObjectTypes.Stroke)
             {
                 // Ink items get a CustomInkPresenter, which binds to the model itself rather than
                 // taking model.Control.

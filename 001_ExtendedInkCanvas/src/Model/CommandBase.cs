@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 
-namespace ExtendedInkCanvas.Model
+namespace ExtendedInkCanvas.Command
 {
     /// <summary>
     /// コマンドを実装するための基底クラスの定義

@@ -1,4 +1,5 @@
 using ExtendedInkCanvas.Common;
+using ExtendedInkCanvas.Command;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -50,7 +50,7 @@ namespace ExtendedInkCanvas.Model
         /// <summary>
         /// A point moves the cursor and shows it; with no point, a registered cursor is collapsed.
         /// </summary>
-        public void Update(int deviceId, Point? lastPoint)
+        public void Update(int deviceId, Point? lastPoint = null)
         {
             // The cursor is shown only when the id is lower than the number of registered cursors,
             // not merely when it is present.
