@@ -2,8 +2,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using SmartBoard.Common;
-using SmartBoard.Model.Common;
-using SmartBoard.Properties;
+using static SmartBoard.Model.Common;
 using SmartBoard.UI;
 
 namespace SmartBoard

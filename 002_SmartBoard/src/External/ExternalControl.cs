@@ -9,17 +9,18 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using PresentationControls;
 using SmartBoard.ViewModel;
 using SmartBoard.Common;
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 
 using System.Diagnostics;
 
 using INFRA;
 using INFRA.MSAutomation;
 using ExtendedInkCanvas;
+using ActiveType = INFRA.ACTIVEWINDOWTYPE;
+using DebugUtil = ExtendedInkCanvas.Common.DebugUtil;
 using System.Threading.Tasks;
 using System.Runtime.CompilerServices;
 
@@ -845,7 +846,7 @@ namespace SmartBoard.External
                     }
                     if (Engine.IsPTMateMode && _lastestActiveInfo.type == ActiveType.None)
                     {
-                        PTEngine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.EraseByPoint;
+                        PTEngine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Erase;
                     }
                     else if (Engine.IsPTMateMode)
                     {
@@ -855,7 +856,7 @@ namespace SmartBoard.External
                     }
                     else
                     {
-                        Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.EraseByPoint;
+                        Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Erase;
                     }
                     break;
                 // While IsExit is set, page keys are ignored and IsExit stays set. The same holds

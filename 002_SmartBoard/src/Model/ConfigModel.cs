@@ -112,7 +112,7 @@ namespace SmartBoard.Model
                 // 초기화 될 때
                 if (_scanners == null)
                 {
-                    _scanners = Common.Utils.GetScanners();
+                    _scanners = SmartBoard.Common.Utils.GetScanners();
                 }
 
                 return _scanners;
@@ -1113,7 +1113,7 @@ namespace SmartBoard.Model
             {
                 if (UpdateMode == 1)
                 {
-                    Common.Utils.MessageBox(Common.Lang.StringData["AlertUpdate"], System.Windows.MessageBoxButton.OKCancel, new System.Action(() => { Update(); }));
+                    SmartBoard.Common.Utils.MessageBox(Common.Lang.StringData["AlertUpdate"], System.Windows.MessageBoxButton.OKCancel, new System.Action(() => { Update(); }));
                 }
                 else if (UpdateMode == 2)
                 {
@@ -1162,7 +1162,7 @@ namespace SmartBoard.Model
             }
             catch (System.Exception error)
             {
-                Common.Utils.MessageBox(error.ToString());
+                SmartBoard.Common.Utils.MessageBox(error.ToString());
                 return;
             }
 

@@ -51,14 +51,14 @@ namespace SmartBoard.Model
           NewDocument();
           IsHalf = false;
           this.InkCanvas.UpdateLayout();
-          Common.Utils.DoEvent();
-          Common.Utils.DoEvent();
+          SmartBoard.Common.Utils.DoEvent();
+          SmartBoard.Common.Utils.DoEvent();
 
           Common.Engine.UpdateConfig(true);
           }
 
         OnPropertyChanged("IsExit");
-        Common.Utils.DoEvent();
+        SmartBoard.Common.Utils.DoEvent();
         this.InkCanvas.UpdateLayout();
         IsHomepageRefresh = true;
         }
@@ -112,7 +112,7 @@ namespace SmartBoard.Model
 
     private void TouchControl_PalmTouch(object sender, TouchControl.PalmTouchEventArgs e)
       {
-      if (IsPTMateMode == false && Common.Utils.TopWindow.IsActive)
+      if (IsPTMateMode == false && SmartBoard.Common.Utils.TopWindow.IsActive)
         this.InkCanvas.SendPalmErase(e.Flag, e.X, e.Y, e.Width, e.Height);
       }
 
@@ -377,8 +377,8 @@ namespace SmartBoard.Model
           PdfPage page = document.AddPage();
 
           page.Size = PdfSharp.PageSize.A4;
-          page.Width = XUnit.FromCentimeter(Common.Utils.PxToCm(InkCanvas.ActualHeight));
-          page.Height = XUnit.FromCentimeter(Common.Utils.PxToCm(InkCanvas.ActualWidth));
+          page.Width = XUnit.FromCentimeter(SmartBoard.Common.Utils.PxToCm(InkCanvas.ActualHeight));
+          page.Height = XUnit.FromCentimeter(SmartBoard.Common.Utils.PxToCm(InkCanvas.ActualWidth));
           page.Width = (double)page.Width / 2;
           page.Height = (double)page.Height / 2;
 
@@ -430,7 +430,7 @@ namespace SmartBoard.Model
       {
       try
         {
-        if (Common.Utils.GetExtType(filePath) == Common.Utils.FileTypes.JPEG)
+        if (SmartBoard.Common.Utils.GetExtType(filePath) == SmartBoard.Common.Utils.FileTypes.JPEG)
           {
           this.IndicatorWindowViewModel.ProgressTotal = this.NowDocumentModel.SelectedTab.Scenes.Count;
           this.IndicatorWindowViewModel.ProgressNow = 0;
@@ -469,7 +469,7 @@ namespace SmartBoard.Model
 
           this.IndicatorWindowViewModel.IsVisible = false;
           }
-        else if (Common.Utils.GetExtType(filePath) == Common.Utils.FileTypes.PDF)
+        else if (SmartBoard.Common.Utils.GetExtType(filePath) == SmartBoard.Common.Utils.FileTypes.PDF)
           this.CreatePDF(filePath, ShotTypes.AllPage, 1, 1);
         else
           {
@@ -482,7 +482,7 @@ namespace SmartBoard.Model
       catch (Exception ex)
         {
         IndicatorWindowViewModel.IsVisible = false;
-        Common.Utils.MessageBox(ex.ToString(), MessageBoxButton.OK);
+        SmartBoard.Common.Utils.MessageBox(ex.ToString(), MessageBoxButton.OK);
 
         return false;
         }
@@ -504,12 +504,12 @@ namespace SmartBoard.Model
       {
       try
         {
-        if (Common.Utils.GetExtType(filePath) == Common.Utils.FileTypes.PowerPoint)
+        if (SmartBoard.Common.Utils.GetExtType(filePath) == SmartBoard.Common.Utils.FileTypes.PowerPoint)
           {
           if (NowDocumentModel.CanTabAdd == false)
             {
             IndicatorWindowViewModel.IsVisible = false;
-            Common.Utils.MessageBox(Common.Lang.StringData["AlertMaxTab"], MessageBoxButton.OK);
+            SmartBoard.Common.Utils.MessageBox(Common.Lang.StringData["AlertMaxTab"], MessageBoxButton.OK);
             return;
             }
 
@@ -519,7 +519,7 @@ namespace SmartBoard.Model
             Common.Engine.IndicatorWindowViewModel.UpdateProgress(now, count);
           };
 
-          List<string> imgs = await External.ExternalControl.PPTToPng(filePath, Common.Utils.GetTempPath(), action);
+          List<string> imgs = await External.ExternalControl.PPTToPng(filePath, SmartBoard.Common.Utils.GetTempPath(), action);
 
           NowDocumentModel.TabAdd("- PPT", true);
           NowDocumentModel.SelectedTab = NowDocumentModel.Tabs.LastOrDefault();
@@ -562,7 +562,7 @@ namespace SmartBoard.Model
       catch (Exception ex)
         {
         IndicatorWindowViewModel.IsVisible = false;
-        Common.Utils.MessageBox(ex.ToString(), MessageBoxButton.OK);
+        SmartBoard.Common.Utils.MessageBox(ex.ToString(), MessageBoxButton.OK);
         }
       }
 
@@ -603,15 +603,15 @@ namespace SmartBoard.Model
         return;
         }
       else if (EraseWindowViewModel.SelectedEraser.EraserType == EraserModel.EraserTypes.Stroke)
-        eraserMode = ExtendedInkCanvas.ExtendedInkCanvas.EraserMode.StrokeErase;
+        eraserMode = ExtendedInkCanvas.ExtendedInkCanvas.EraserMode.Stroke;
       else if (EraseWindowViewModel.SelectedEraser.EraserType == EraserModel.EraserTypes.Area)
-        eraserMode = ExtendedInkCanvas.ExtendedInkCanvas.EraserMode.PointErase;
+        eraserMode = ExtendedInkCanvas.ExtendedInkCanvas.EraserMode.Area;
 
       if (InkCanvas != null)
         InkCanvas.SetEraser(eraserMode, EraseWindowViewModel.SelectedEraser.EraserSize);
 
 
-      SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.EraseByStroke;
+      SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Erase;
       }
 
     public void Exit()

@@ -1,12 +1,11 @@
 using ExtendedInkCanvas;
 using ExtendedInkCanvas.Model;
-using SmartBoard.External.TouchControl;
+using static SmartBoard.External.TouchControl;
 using System;
 using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Media;
 using SmartBoard.ViewModel;
-using INFRA = SmartBoard.Common.INFRA;
 
 namespace SmartBoard.Model
 {
@@ -66,7 +65,7 @@ namespace SmartBoard.Model
                 // always starts in drawing mode.
                 this.UpdateEraser();
                 this.UpdatePen(this.SelectedPen);
-                this.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Strokes;
+                this.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
             }
         }
 
@@ -132,7 +131,7 @@ namespace SmartBoard.Model
                 // Switching to another window type resets to stroke drawing. Assigning the same
                 // type keeps the current mode.
                 if (this._nowActiveInfo != value)
-                    this.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Strokes;
+                    this.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
                 this._nowActiveInfo = value;
                 this.OnPropertyChanged("ActiveInfo");
                 this.OnPropertyChanged("ActiveWindowCategory");
@@ -154,9 +153,9 @@ namespace SmartBoard.Model
         {
             get
             {
-                // Every type except WINDOW_NORMAL and WINTYPE_SLIDESHOW, including
+                // Every type except WINTYPE_NORMAL and WINTYPE_SLIDESHOW, including
                 // WINTYPE_POWERPOINT, maps to Office.
-                if (this.NowActiveInfo == INFRA.ACTIVEWINDOWTYPE.WINDOW_NORMAL)
+                if (this.NowActiveInfo == INFRA.ACTIVEWINDOWTYPE.WINTYPE_NORMAL)
                     return PTEngineModel.ActiveWindowCategories.Normal;
                 if (this.NowActiveInfo == INFRA.ACTIVEWINDOWTYPE.WINTYPE_SLIDESHOW)
                     return PTEngineModel.ActiveWindowCategories.SlideShow;
@@ -183,7 +182,7 @@ namespace SmartBoard.Model
         private ToolPenWindowViewModel _ptPenWindowViewModel = new ToolPenWindowViewModel(true);
         private ToolEraseWindowViewModel _ptEraseWindowViewModel = new ToolEraseWindowViewModel(true);
         private DataModel _dataModel = new DataModel();
-        private ExtendedInkCanvas.ExtendedInkCanvas.EditingMode _selectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Strokes;
+        private ExtendedInkCanvas.ExtendedInkCanvas.EditingMode _selectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
         private PenModel _selectedPen;
         private INFRA.ACTIVEWINDOWTYPE _nowActiveInfo;
         private bool _isHideToolbar;
@@ -199,14 +198,14 @@ namespace SmartBoard.Model
         {
             // Palm touches are forwarded only while PT mate mode is on and its window is active.
             // Otherwise they are dropped.
-            if (!Common.Engine.IsPTMateMode || !Common.Utils.PTMateWindow.IsActive)
+            if (!Common.Engine.IsPTMateMode || !SmartBoard.Common.Utils.PTMateWindow.IsActive)
                 return;
             this.InkCanvas.SendPalmErase(e.Flag, e.X, e.Y, e.Width, e.Height);
         }
 
         public void Clear()
         {
-            Common.Utils.DoEvent();
+            SmartBoard.Common.Utils.DoEvent();
             this.InkCanvas.UpdateLayout();
             // The old data model is disposed before it is replaced. The new one gets the same
             // background as the constructor sets.
@@ -214,11 +213,11 @@ namespace SmartBoard.Model
                 this.DataModel.Dispose();
             this.DataModel = new DataModel();
             this.DataModel.Background = "#01FFFFFF";
-            this.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Strokes;
+            this.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
             this.InkCanvas.UpdateLayout();
-            Common.Utils.DoEvent();
+            SmartBoard.Common.Utils.DoEvent();
             this.InkCanvas.UpdateLayout();
-            Common.Utils.DoEvent();
+            SmartBoard.Common.Utils.DoEvent();
         }
 
         public void UpdatePen(PenModel penModel)
@@ -249,12 +248,12 @@ namespace SmartBoard.Model
 
         /// <summary>
         /// The Clear type wipes the canvas and leaves the editing mode unchanged. Stroke and Area
-        /// map to their own modes, and any other type falls back to Point. With no canvas assigned,
+        /// map to their own modes, and any other type falls back to Circle. With no canvas assigned,
         /// only the editing mode changes.
         /// </summary>
         public void UpdateEraser()
         {
-            ExtendedInkCanvas.ExtendedInkCanvas.EraserMode eraserMode = ExtendedInkCanvas.ExtendedInkCanvas.EraserMode.Point;
+            ExtendedInkCanvas.ExtendedInkCanvas.EraserMode eraserMode = ExtendedInkCanvas.ExtendedInkCanvas.EraserMode.Circle;
             if (this.PTEraseWindowViewModel.SelectedEraser.EraserType == EraserModel.EraserTypes.Clear)
             {
                 if (this.InkCanvas != null)
@@ -268,7 +267,7 @@ namespace SmartBoard.Model
                     eraserMode = ExtendedInkCanvas.ExtendedInkCanvas.EraserMode.Area;
                 if (this.InkCanvas != null)
                     this.InkCanvas.SetEraser(eraserMode, this.PTEraseWindowViewModel.SelectedEraser.EraserSize);
-                this.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Eraser;
+                this.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Erase;
             }
         }
 

@@ -14,7 +14,7 @@ using System.IO.Packaging;
 using System.Windows.Ink;
 using ExtendedInkCanvas;
 using SmartBoard.Common;
-using INFRA = SmartBoard.Common.INFRA;
+using static SmartBoard.Model.Common;
 
 namespace SmartBoard.Model
 {

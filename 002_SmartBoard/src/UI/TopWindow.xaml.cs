@@ -3,10 +3,9 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ExtendedInkCanvas.ExtendedInkCanvas;
 using Microsoft.Win32;
 using SmartBoard.Common;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 using SmartBoard.UI.PTMate;
 using SmartBoard.UI.ToolWindows;
 

@@ -1,5 +1,4 @@
 using SmartBoard.Common;
-using SmartBoard.Model.LessonExtend;
 using SmartBoard.UI.ToolWindows;
 using SmartBoard.ViewModel;
 using System;

@@ -1,6 +1,5 @@
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
-using SmartBoard.Model.DrawingItem;
+using static SmartBoard.Model.Common;
 using System;
 using System.Printing;
 using System.Windows;

@@ -324,26 +324,26 @@ namespace SmartBoard.ViewModel {
 		void OnPen() {
 			// The pen commands keep the same mode and differ only in SelectedPenNumber, which is
 			// set after the mode.
-			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.DrawPoint;
+			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
 			Engine.SelectedPenNumber = 1;
 		}
 
 		// ペン2コマンド
 		void OnPen2() {
-			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.DrawPoint;
+			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
 			Engine.SelectedPenNumber = 2;
 		}
 
 		// 消しゴムコマンド
 		void OnErase() {
 			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.None;
-			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.EraseObject;
+			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Erase;
 		}
 
 		// テキストコマンド
 		void OnText() {
 			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.None;
-			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.DrawText;
+			Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Text;
 
 			// デフォルト座標を設定してテキスト生成
 			double w = 600;

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Windows;
 using SmartBoard.Common;
 using SmartBoard.Model;
-using SmartBoard.View;
 
 namespace SmartBoard.ViewModel {
 	//----------------------------------------------

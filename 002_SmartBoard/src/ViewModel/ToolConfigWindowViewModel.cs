@@ -1,7 +1,7 @@
 using Microsoft.WindowsAPICodePack.Dialogs;
 using SmartBoard.Common;
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 using System;
 using System.IO;
 using System.Threading.Tasks;

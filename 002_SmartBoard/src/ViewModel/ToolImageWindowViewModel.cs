@@ -146,7 +146,7 @@ namespace SmartBoard.ViewModel
         /// </summary>
         private void OnCaptureInkArea()
         {
-            Engine.InkCanvas.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.InkHandWriting;
+            Engine.InkCanvas.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.SelectCapture;
         }
 
         private void OnCaptureWindow()

@@ -14,7 +14,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Xps;
 using SmartBoard.Common;
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 using SmartBoard.UI.Component;
 using DateTime = System.DateTime;
 

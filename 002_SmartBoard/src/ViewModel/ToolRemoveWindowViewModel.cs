@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 
 namespace SmartBoard.ViewModel
 {
@@ -58,18 +58,18 @@ namespace SmartBoard.ViewModel
 
     private void OnDeleteObject()
     {
-      Common.Engine.InkCanvas.RemoveSelectedObject();
+      Model.Common.Engine.InkCanvas.RemoveSelectedObject();
     }
 
     private void OnDeleteScene()
     {
       // Removes whichever scene is selected in the selected tab at the moment of the click.
-      Common.Engine.NowDocumentModel.SelectedTab.SceneRemove( Common.Engine.NowDocumentModel.SelectedTab.SelectedScene );
+      Model.Common.Engine.NowDocumentModel.SelectedTab.SceneRemove( Model.Common.Engine.NowDocumentModel.SelectedTab.SelectedScene );
     }
 
     private void OnDeleteTab()
     {
-      Common.Engine.NowDocumentModel.TabRemove( Common.Engine.NowDocumentModel.SelectedTab );
+      Model.Common.Engine.NowDocumentModel.TabRemove( Model.Common.Engine.NowDocumentModel.SelectedTab );
     }
 
     #endregion

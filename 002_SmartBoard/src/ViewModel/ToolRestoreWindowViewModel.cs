@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 
 namespace SmartBoard.ViewModel
 {

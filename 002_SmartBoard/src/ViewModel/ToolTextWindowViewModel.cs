@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using ExtendedInkCanvas.Model;
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 
 namespace SmartBoard.ViewModel
 {
@@ -98,7 +98,7 @@ namespace SmartBoard.ViewModel
     {
       // The engine holds a single reference, so the most recently constructed panel is the one it
       // reaches.
-      Common.Engine.TextWindowViewModel = this;
+      Model.Common.Engine.TextWindowViewModel = this;
     }
 
     private void OnColor( object param )

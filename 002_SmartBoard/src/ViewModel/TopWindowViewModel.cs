@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 
 namespace SmartBoard.ViewModel
 {
@@ -14,7 +14,7 @@ namespace SmartBoard.ViewModel
     public new EngineModel Engine
     {
       [SuppressMessage("Microsoft.Design", "CA1065: DoNotRaiseExceptionsInUnexpectedLocations")]
-      get { return Common.Engine; }
+      get { return Model.Common.Engine; }
     }
 
     #endregion

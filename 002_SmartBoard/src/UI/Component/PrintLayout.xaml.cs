@@ -1,4 +1,4 @@
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 using System.Windows.Controls;
 
 namespace SmartBoard.UI.Component

@@ -1,4 +1,4 @@
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 using System;
 using System.ComponentModel;
 using System.Windows;

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using SmartBoard.External;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 
 namespace SmartBoard.UI.Component
 {

@@ -2,8 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using SmartBoard.Model.DrawingItem;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 
 namespace SmartBoard.UI.Component
 {

@@ -1,6 +1,5 @@
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
-using SmartBoard.Model.Common.Config;
+using static SmartBoard.Model.Common;
 using SmartBoard.UI.Component;
 using SmartBoard.ViewModel;
 using System;
@@ -68,10 +67,10 @@ namespace SmartBoard.UI.PTMate
                 {
                     var source = PresentationSource.FromVisual(Application.Current.MainWindow);
                     var matrix = source.CompositionTarget.TransformFromDevice;
-                    var screenBounds = MonitorInfo.Bounds;
+                    var screenBounds = Config.MonitorInfo.Bounds;
                     // Converts monitor size from device pixels to WPF units: at 144 DPI, 1920x1080
                     // becomes 1280x720.
-                    var bounds = matrix.Transform(new Point(screenBounds.Width, MonitorInfo.Bounds.Height));
+                    var bounds = matrix.Transform(new Point(screenBounds.Width, Config.MonitorInfo.Bounds.Height));
                     if (Engine.IsRightToolbar)
                     {
                         // Unless dragged, sits 50 units in from the right edge: 1280 - 50 - 140 =
@@ -160,9 +159,9 @@ namespace SmartBoard.UI.PTMate
 
             var source = PresentationSource.FromVisual(Application.Current.MainWindow);
             Matrix matrix = source.CompositionTarget.TransformFromDevice;
-            System.Drawing.Rectangle screenBounds = MonitorInfo.Bounds;
+            System.Drawing.Rectangle screenBounds = Config.MonitorInfo.Bounds;
             Point bounds = matrix.Transform(
-                new Point(screenBounds.Width, MonitorInfo.Bounds.Height));
+                new Point(screenBounds.Width, Config.MonitorInfo.Bounds.Height));
 
             // Folded position is 25 units above the bottom edge: 720 - 25 = 695.
             model.HideY = bounds.Y - 25;

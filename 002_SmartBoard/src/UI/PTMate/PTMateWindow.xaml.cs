@@ -1,5 +1,5 @@
 using SmartBoard.External;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 using SmartBoard.UI.ToolWindows;
 using SmartBoard.ViewModel;
 using System;
@@ -161,7 +161,7 @@ namespace SmartBoard.UI.PTMate
 
         private void PTMateToolbar_ToolEraseClicked(object sender, EventArgs e)
         {
-            if (PTEngine.SelectedEditingMode == ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.EraseByPoint)
+            if (PTEngine.SelectedEditingMode == ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Erase)
             {
                 _toolEraseWindow.ShowToolbar(sender as FrameworkElement);
             }

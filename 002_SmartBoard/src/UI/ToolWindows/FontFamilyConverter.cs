@@ -1,5 +1,5 @@
-using SmartBoard.Model.Common;
-using SmartBoard.Model.ConfigModel;
+using static SmartBoard.Model.Common;
+using static SmartBoard.Model.ConfigModel;
 using System;
 using System.Globalization;
 using System.Linq;

@@ -1,4 +1,4 @@
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 using SmartBoard.UI.Component;
 using System;
 using System.Windows;

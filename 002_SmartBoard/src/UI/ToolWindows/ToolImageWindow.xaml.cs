@@ -1,9 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using ExtendedInkCanvas.ExtendedInkCanvas;
 using SmartBoard.Common;
 using SmartBoard.Model;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 using SmartBoard.UI.Component;
 using Common = SmartBoard.Model.Common;
 using MessageBox = System.Windows.MessageBox;

@@ -1,5 +1,5 @@
 using SmartBoard.Common;
-using SmartBoard.Model.Common;
+using static SmartBoard.Model.Common;
 using SmartBoard.ViewModel;
 using System;
 using System.Windows;
