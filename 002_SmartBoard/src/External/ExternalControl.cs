@@ -49,7 +49,7 @@ namespace SmartBoard.External
         private const int DEVICE_NOTIFY_WINDOW_HANDLE = 0;
         private static ExternalControl _instance = null;
         private object _thisLock = new object();
-        private ForegroundClass _foreGroundApp = new ForegroundClass();
+        internal ForegroundClass _foreGroundApp = new ForegroundClass();
         private List<GlobalHotkeys> _globalHotKeys = new List<GlobalHotkeys>();
         private IntPtr _thisHandle = IntPtr.Zero;
         

@@ -96,6 +96,8 @@ namespace SmartBoard.Model
       set
         {
         _inkCanvas = value;
+        TouchControl.PalmTouch -= TouchControl_PalmTouch;
+        TouchControl.PalmTouch += TouchControl_PalmTouch;
         UpdatePen(SelectedPen);
         UpdateEraser();
 

@@ -151,8 +151,13 @@ namespace SmartBoard.ViewModel
 
         private void OnCaptureWindow()
         {
-            // Any result of this call is not inserted by this method.
-            Utils.StartCaptureActiveWindow();
+            var bytes = Utils.StartCaptureActiveWindow();
+            if (bytes != null)
+            {
+                Engine.InkCanvas.AddObject(bytes, 75, false);
+                SmartBoard.Model.Common.Engine.IsPTMateMode = false;
+                Engine.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Select;
+            }
         }
 
         private void OnScanner()
