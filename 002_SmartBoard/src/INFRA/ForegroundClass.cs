@@ -4,6 +4,7 @@ using System.Text;
 using System.Windows.Forms;
 using System.Text;
 using System.Windows;
+using ExtendedInkCanvas.Common;
 
 
 namespace INFRA
