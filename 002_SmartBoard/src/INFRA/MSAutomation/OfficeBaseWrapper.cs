@@ -4,8 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Automation;
 using SmartBoard.Common;
-using SmartBoard.Event;
-using SmartBoard.Setting;
+using ExtendedInkCanvas.Common;
 
 namespace INFRA.MSAutomation
 {
