@@ -111,6 +111,18 @@ namespace ExtendedInkCanvas {
         #endregion
 
 
+        #region ClipBoundary
+
+        public bool ClipBoundary {
+            get { return (bool)GetValue(ClipBoundaryProperty); }
+            set { SetValue(ClipBoundaryProperty, value); }
+        }
+        public static readonly DependencyProperty ClipBoundaryProperty = DependencyProperty.Register(
+            "ClipBoundary", typeof(bool), typeof(ExtendedInkCanvas), new PropertyMetadata(false));
+
+        #endregion
+
+
         #region SelectedEditingMode
 
         //SelectedEditingMode定義
