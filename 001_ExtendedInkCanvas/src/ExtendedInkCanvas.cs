@@ -94,7 +94,7 @@ namespace ExtendedInkCanvas {
         }
 
         public static readonly DependencyProperty CustomContextMenuProperty = DependencyProperty.Register(
-            "CustomContextMenuProperty", typeof(ContextMenu), typeof(ExtendedInkCanvas));
+            "CustomContextMenu", typeof(ContextMenu), typeof(ExtendedInkCanvas));
 
         #endregion
 
@@ -308,7 +308,7 @@ namespace ExtendedInkCanvas {
 
         public StylusShape HardwareEraserShape {
             get {
-                return _strokeEraserShape = new EllipseStylusShape(90, 90);
+                return _hardwareEraserShape;
             }
         }
 
@@ -1230,10 +1230,8 @@ namespace ExtendedInkCanvas {
             var height = resizeOk ? WindowHeight : actualHeight;
 
             if (MoveInfo.Center == moveInfo) {
-                // Centring uses WindowWidth and WindowHeight, so when those are zero the model is
-                // placed at minus half its size.
-                model.X = WindowWidth / 2 - model.Width / 2;
-                model.Y = WindowHeight / 2 - model.Height / 2;
+                model.X = width / 2 - model.Width / 2;
+                model.Y = height / 2 - model.Height / 2;
             }
         }
 

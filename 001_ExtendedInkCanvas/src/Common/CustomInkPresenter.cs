@@ -54,9 +54,9 @@ namespace ExtendedInkCanvas.Common
 
         void CustomInkPresenter_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            ResetHitTester();
             if (DataContext is CustomObjectModel)
             {
+                ResetHitTester();
                 var model = (CustomObjectModel)DataContext;
                 // Removing first keeps a repeated DataContext change from attaching the handler
                 // twice.
@@ -159,9 +159,6 @@ namespace ExtendedInkCanvas.Common
                 // were before this hit.
                 this._inkCanvas.NowDataModel.EraseHit(model, this.Strokes);
                 this.Strokes.Remove(e.HitStroke);
-                // This return skips the empty check below, so a stroke erase never removes an item
-                // that has become empty.
-                return;
             }
             else
             {
