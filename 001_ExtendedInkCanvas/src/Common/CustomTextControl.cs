@@ -82,7 +82,7 @@ namespace ExtendedInkCanvas.Common
             }
             else if (e.PropertyName == "SetCursorPosition")
             {
-                var model = (CustomObjectModel)DataContext;
+                var model = DataContext as CustomObjectModel;
                 if (model != null && _textBox != null)
                 {
                     Point p = model.CursorPosition;
