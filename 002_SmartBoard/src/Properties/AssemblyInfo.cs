@@ -1,0 +1,4 @@
+using System.Windows;
+
+// The generic resource dictionary (Themes/Generic.xaml) is in this assembly.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
