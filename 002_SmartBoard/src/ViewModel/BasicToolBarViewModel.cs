@@ -352,7 +352,7 @@ namespace SmartBoard.ViewModel {
 			// = 660 and y = 540 - 125 = 415.
 			double x = Config.MonitorInfo.Bounds.Width / 2.0 - w / 2;
 			double y = Config.MonitorInfo.Bounds.Height / 2.0 - h / 2;
-			// The mode is already DrawText when the object is added.
+			// The mode is already Text when the object is added.
 			Engine.InkCanvas.AddObject(new Rect(x, y, w, h));
 		}
 
