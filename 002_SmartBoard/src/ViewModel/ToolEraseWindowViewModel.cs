@@ -63,12 +63,12 @@ namespace SmartBoard.ViewModel
         }
 
         /// <summary>
-        /// Only this constructor registers the instance with Engine; the PT and config constructors
-        /// do not.
+        /// Only the first instance (the board's palette) registers with Engine; later ones
+        /// (PT-Mate's palette) and the PT and config constructors do not.
         /// </summary>
         public ToolEraseWindowViewModel()
         {
-            Model.Common.Engine.EraseWindowViewModel = this;
+            Model.Common.Engine.EraseWindowViewModel = Model.Common.Engine.EraseWindowViewModel ?? this;
 
             Init();
         }

@@ -95,9 +95,9 @@ namespace SmartBoard.ViewModel
 
         public ToolPenWindowViewModel()
         {
-            // Only this constructor registers itself with the engine. The PT and config variants
-            // do not.
-            Model.Common.Engine.PenWindowViewModel = this;
+            // Only the first instance (the board's palette) registers itself with the engine. Later
+            // ones (PT-Mate's palette) and the PT and config variants do not.
+            Model.Common.Engine.PenWindowViewModel = Model.Common.Engine.PenWindowViewModel ?? this;
             Init();
         }
         public ToolPenWindowViewModel(bool ptMode)
