@@ -22,6 +22,7 @@ namespace SmartBoard.UI
             this.InitializeComponent();
 
             // Insert code required on object creation below this point.
+            DataContext = _toolWebWindow.DataContext = new ToolWebWindowViewModel();
             IsVisibleChanged += WebWindow_IsVisibleChanged;
 
             _toolWebWindow.Home += _toolWebWindow_Home;
