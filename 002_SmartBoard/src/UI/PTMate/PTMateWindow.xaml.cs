@@ -76,6 +76,7 @@ namespace SmartBoard.UI.PTMate
             _toolEraseWindow.Owner = this;
             _toolEraseWindow.Show();
 
+            _toolAppListWindow.DataContext = new ToolAppListWindowViewModel();
             _toolAppListWindow.Owner = this;
             _toolAppListWindow.Show();
 
