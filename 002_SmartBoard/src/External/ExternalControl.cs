@@ -63,7 +63,7 @@ namespace SmartBoard.External
         /// <summary>
         /// The last accepted window. Office commands go to it.
         /// </summary>
-        private ActiveWinInfo _lastestActiveInfo;
+        private ActiveWinInfo _lastestActiveInfo = new ActiveWinInfo();
 
         Window _window;
 
