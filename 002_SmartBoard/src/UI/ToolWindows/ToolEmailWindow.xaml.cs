@@ -1,3 +1,4 @@
+using SmartBoard.ViewModel;
 using SmartBoard.UI.Component;
 
 namespace SmartBoard.UI.ToolWindows
@@ -7,6 +8,13 @@ namespace SmartBoard.UI.ToolWindows
         public ToolEmailWindow()
         {
             InitializeComponent();
+        }
+
+        public override void ShowControlToolbar()
+        {
+            base.ShowControlToolbar();
+            ToolPrintEmailWindowViewModel viewModel = (ToolPrintEmailWindowViewModel)DataContext;
+            viewModel.Refresh();
         }
     }
 }
