@@ -395,7 +395,12 @@ namespace SmartBoard.Model
             double pageXSize = pageSize.Width;
             double pageYSize = gfx.PageSize.Height;
 
-            using (XImage image = XImage.FromBitmapSource(bmp))
+            var encoder = new PngBitmapEncoder();
+            encoder.Frames.Add(BitmapFrame.Create(bmp));
+            var stream = new MemoryStream();
+            encoder.Save(stream);
+
+            using (XImage image = XImage.FromStream(stream))
               {
               double pixelWidth = image.PixelWidth;
               double pixelHeight = image.PixelHeight;
