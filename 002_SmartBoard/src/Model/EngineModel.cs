@@ -482,7 +482,7 @@ namespace SmartBoard.Model
           {
           BinaryFormatter formatter = new BinaryFormatter();
 
-          using (Stream stream = File.Open(filePath, FileMode.OpenOrCreate))
+          using (Stream stream = File.Open(filePath, FileMode.Create))
             formatter.Serialize(stream, NowDocumentModel);
           }
         }
