@@ -905,7 +905,10 @@ namespace SmartBoard.Model
                 _oldVersionFile = string.Empty;
                 string updatePath = SmartBoard.Common.Utils.GetUpdatePath();
                 System.Collections.Generic.List<string> list = System.IO.Directory.EnumerateFiles(updatePath).ToList();
-                list = list.OrderByDescending(p => p).ToList();
+                // Descending without a lambda: this class's cached lambdas name WPF types, which
+                // would keep it from loading where WPF is missing (its tests run under Mono).
+                list.Sort();
+                list.Reverse();
                 
                 System.Version next = System.Version.Parse("0.0.0.0");
                 foreach (string dataFile in list)
