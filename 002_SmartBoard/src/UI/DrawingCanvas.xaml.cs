@@ -19,11 +19,6 @@ namespace SmartBoard.UI
             Model.Common.Engine.ScrollViewer = scroll;
         }
 
-        private void Button_Click(object sender, RoutedEventArgs e)
-        {
-            scroll.ScrollToVerticalOffset(100);
-        }
-
         private void scroll_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
             // Offsets are stored as fractions of the scrollable range, e.g. 150 of 600 gives 0.25.
