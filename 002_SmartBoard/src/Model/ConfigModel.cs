@@ -906,7 +906,7 @@ namespace SmartBoard.Model
                 string updatePath = SmartBoard.Common.Utils.GetUpdatePath();
                 System.Collections.Generic.List<string> list = System.IO.Directory.EnumerateFiles(updatePath).ToList();
                 // Descending without a lambda: this class's cached lambdas name WPF types, which
-                // would keep it from loading where WPF is missing (its tests run under Mono).
+                // would keep it from loading where WPF is missing.
                 list.Sort();
                 list.Reverse();
                 
