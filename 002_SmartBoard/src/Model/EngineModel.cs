@@ -338,15 +338,13 @@ namespace SmartBoard.Model
 
       if (shotType == ShotTypes.NowPage)
         {
-        HiddenInkCanvas.NowDataModel = NowDocumentModel.SelectedTab.SelectedScene.DataModel;
-        Shots.Add(HiddenInkCanvas.CreateRender());
+        Shots.Add(RenderPage(NowDocumentModel.SelectedTab.SelectedScene.DataModel));
         }
       else if (shotType == ShotTypes.AllPage)
         {
         foreach (var scene in NowDocumentModel.SelectedTab.Scenes)
           {
-          HiddenInkCanvas.NowDataModel = scene.DataModel;
-          Shots.Add(HiddenInkCanvas.CreateRender());
+          Shots.Add(RenderPage(scene.DataModel));
           }
         }
       else
@@ -356,12 +354,33 @@ namespace SmartBoard.Model
 
         for (int i = startPage - 1; i < endPage; i++)
           {
-          HiddenInkCanvas.NowDataModel = NowDocumentModel.SelectedTab.Scenes[i].DataModel;
-          Shots.Add(HiddenInkCanvas.CreateRender());
+          Shots.Add(RenderPage(NowDocumentModel.SelectedTab.Scenes[i].DataModel));
           }
         }
 
       return Shots;
+      }
+
+    /// <summary>
+    /// Renders a page on the hidden canvas. Laying the page out there points its objects at the
+    /// hidden canvas, so they get back the canvas and control they had, and the hidden canvas lets
+    /// the page go.
+    /// </summary>
+    private BitmapSource RenderPage(ExtendedInkCanvas.Model.DataModel dataModel)
+      {
+      var owners = dataModel.ObjectModels.Select(model => new { Model = model, model.InkCanvas, model.Control }).ToList();
+
+      HiddenInkCanvas.NowDataModel = dataModel;
+      BitmapSource render = HiddenInkCanvas.CreateRender();
+      HiddenInkCanvas.ClearValue(ExtendedInkCanvas.ExtendedInkCanvas.NowDataModelProperty);
+
+      foreach (var owner in owners)
+        {
+        owner.Model.InkCanvas = owner.InkCanvas;
+        owner.Model.Control = owner.Control;
+        }
+
+      return render;
       }
 
     public bool CreatePDF(string filePath, ShotTypes type, int startPage = 1, int endPage = 1)
@@ -399,6 +418,7 @@ namespace SmartBoard.Model
             encoder.Frames.Add(BitmapFrame.Create(bmp));
             var stream = new MemoryStream();
             encoder.Save(stream);
+            stream.Position = 0;
 
             using (XImage image = XImage.FromStream(stream))
               {
@@ -452,9 +472,7 @@ namespace SmartBoard.Model
           int seq = 1;
           foreach (SceneModel model in this.NowDocumentModel.SelectedTab.Scenes)
             {
-            this.HiddenInkCanvas.NowDataModel = model.DataModel;
-
-            var render = this.HiddenInkCanvas.CreateRender();
+            var render = this.RenderPage(model.DataModel);
 
             var encoder = new JpegBitmapEncoder();
 

@@ -232,6 +232,12 @@ namespace SmartBoard.Model
             int selectIndex = Scenes.IndexOf(SelectedScene);
             // The copy is inserted after the original and becomes the selected page.
             SceneModel scene = (SceneModel)SelectedScene.Clone();
+            // The copy gets its own key, so that a reopened document links its objects to it.
+            scene.DataModel.Key = DateTime.Now.Ticks;
+            foreach (var model in scene.DataModel.ObjectModels)
+            {
+                model.ParentKey = scene.DataModel.Key;
+            }
             Scenes.Insert(selectIndex + 1, scene);
             SelectedScene = scene;
             OnPropertyChanged("SceneInfo");
@@ -252,10 +258,10 @@ namespace SmartBoard.Model
                 removeScene.Dispose();
                 Scenes.Remove(removeScene);
                 selectIndex--;
-                // A replacement is picked only when SelectedScene is null. It is the page before
-                // the removed one, or the first page. Example: removing position 3 selects
-                // position 2, and removing position 0 selects position 0.
-                if (SelectedScene == null)
+                // A replacement is picked when no page or the removed page is selected. It is the
+                // page before the removed one, or the first page. Example: removing position 3
+                // selects position 2, and removing position 0 selects position 0.
+                if (SelectedScene == null || SelectedScene == removeScene)
                 {
                     if (Scenes.Count > selectIndex && selectIndex >= 0) SelectedScene = Scenes[selectIndex];
                     else SelectedScene = Scenes[0];

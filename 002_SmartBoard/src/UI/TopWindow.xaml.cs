@@ -410,10 +410,12 @@ namespace SmartBoard.UI
             if (e.Key == Key.Left)
             {
                 Model.Common.Engine.NowDocumentModel.SelectedTab.ScenePrev();
+                e.Handled = true;
             }
             else if (e.Key == Key.Right)
             {
                 Model.Common.Engine.NowDocumentModel.SelectedTab.SceneNext();
+                e.Handled = true;
             }
         }
     }
