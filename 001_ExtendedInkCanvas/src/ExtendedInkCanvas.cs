@@ -483,6 +483,8 @@ namespace ExtendedInkCanvas {
             var pasteCancelButton = (Button)GetTemplateChild("btnPasteCancel");
             pasteButton.Click += btnPaste_Click;
             pasteCancelButton.Click += btnPasteCancel_Click;
+            pasteButton.StylusDown += btnPaste_StylusDown;
+            pasteCancelButton.StylusDown += btnPaste_StylusDown;
 
             var canvasManip = (Canvas)GetTemplateChild("canvasManip");
             canvasManip.ManipulationStarting += new EventHandler<ManipulationStartingEventArgs>(canvasManip_ManipulationStarting);
@@ -557,11 +559,6 @@ namespace ExtendedInkCanvas {
             // okArea keeps palm handling to one contact at a time until that contact's touch up
             // clears it.
             if (palmWidth >= limitPalmWidth && okArea == false) {
-
-
-                // A palm contact switches to a 100×100 eraser, replacing whatever size SetEraser
-                // set before.
-                EraserShape = new EllipseStylusShape(100, 100);
 
 
                 okArea = true;
@@ -1468,6 +1465,11 @@ namespace ExtendedInkCanvas {
 
         private void btnPaste_Click(object sender, RoutedEventArgs e) {
             Paste();
+        }
+
+        private void btnPaste_StylusDown(object sender, StylusDownEventArgs e) {
+            // Keeps the stylus press on a paste button from starting a stroke on the canvas.
+            e.Handled = true;
         }
 
 

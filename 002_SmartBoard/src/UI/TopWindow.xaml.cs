@@ -78,17 +78,16 @@ namespace SmartBoard.UI
 
         private void RefreshPosition()
         {
-            // Size comes from Config.MonitorInfo, but position comes from Screen.AllScreens.
-            // Config.Monitor is 1-based, so monitor 2 reads AllScreens[1]. A value outside the
-            // screen count throws.
+            // Size and position come from Config.MonitorInfo, which falls back to the first screen
+            // when the chosen monitor is gone.
             Height = Config.MonitorInfo.Bounds.Height;
             Width = Config.MonitorInfo.Bounds.Width;
             // Engine keeps the board size in step with the window on every refresh.
             Model.Common.Engine.InitWidth = Width;
             Model.Common.Engine.InitHeight = Height;
 
-            this.Left = System.Windows.Forms.Screen.AllScreens[Config.Monitor - 1].WorkingArea.Left;
-            this.Top = System.Windows.Forms.Screen.AllScreens[Config.Monitor - 1].WorkingArea.Top;
+            this.Left = Config.MonitorInfo.WorkingArea.Left;
+            this.Top = Config.MonitorInfo.WorkingArea.Top;
         }
 
         private void Window_Deactivated(object sender, EventArgs e)

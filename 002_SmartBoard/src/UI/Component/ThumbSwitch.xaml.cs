@@ -42,7 +42,7 @@ namespace SmartBoard.UI.Component
 
         /// <summary>
         /// Starts hidden, then shows when the toolbar is on the side opposite IsRight, and always
-        /// while the toolbar is hidden.
+        /// while the toolbar is hidden. It is off while the toolbar moves (IsSwitchEnable false).
         /// </summary>
         private void Engine_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
@@ -67,6 +67,10 @@ namespace SmartBoard.UI.Component
                 {
                     this.Visibility = Visibility.Visible;
                 }
+            }
+            if (e.PropertyName == "IsSwitchEnable")
+            {
+                this.IsEnabled = Engine.IsSwitchEnable;
             }
         }
 
