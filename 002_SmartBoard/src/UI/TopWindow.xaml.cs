@@ -78,16 +78,17 @@ namespace SmartBoard.UI
 
         private void RefreshPosition()
         {
-            // Size and position come from Config.MonitorInfo, which falls back to the first screen
-            // when the chosen monitor is gone.
-            Height = Config.MonitorInfo.Bounds.Height;
-            Width = Config.MonitorInfo.Bounds.Width;
+            // Size and position come from one read of Config.MonitorInfo, which falls back to the
+            // first screen when the chosen monitor is gone.
+            System.Windows.Forms.Screen screen = Config.MonitorInfo;
+            Height = screen.Bounds.Height;
+            Width = screen.Bounds.Width;
             // Engine keeps the board size in step with the window on every refresh.
             Model.Common.Engine.InitWidth = Width;
             Model.Common.Engine.InitHeight = Height;
 
-            this.Left = Config.MonitorInfo.WorkingArea.Left;
-            this.Top = Config.MonitorInfo.WorkingArea.Top;
+            this.Left = screen.WorkingArea.Left;
+            this.Top = screen.WorkingArea.Top;
         }
 
         private void Window_Deactivated(object sender, EventArgs e)
