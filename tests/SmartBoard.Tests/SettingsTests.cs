@@ -1,6 +1,12 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
 using SmartBoard.Common;
+using SmartBoard.Model;
 using Xunit;
 using static SmartBoard.Model.Common;
 
@@ -69,6 +75,49 @@ namespace SmartBoard.Tests
             }
             Assert.Equal("0.0.0.0", Config.OldVersion);
             Assert.False(Config.CanRestore);
+        }
+
+        [Fact]
+        public async Task AVersionAnswerWithoutItsSeparatorIsACheckErrorAndAllowsAnotherCheck()
+        {
+            var port = new TcpListener(IPAddress.Loopback, 0);
+            port.Start();
+            string server = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/";
+            port.Stop();
+
+            var listener = new HttpListener();
+            listener.Prefixes.Add(server);
+            listener.Start();
+            Task answer = Task.Run(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                byte[] page = Encoding.UTF8.GetBytes("Down for maintenance");
+                context.Response.OutputStream.Write(page, 0, page.Length);
+                context.Response.Close();
+            });
+
+            // The server is named by the program; the check is pointed at this machine instead.
+            FieldInfo updateUrl = typeof(ConfigModel).GetField("_updateUrl", BindingFlags.NonPublic | BindingFlags.Instance);
+            object named = updateUrl.GetValue(Config);
+            updateUrl.SetValue(Config, server.TrimEnd('/'));
+            try
+            {
+                Config.VersionCheck();
+                for (int i = 0; i < 200 && !Config.CanVersionCheck; i++)
+                {
+                    await Task.Delay(50);
+                }
+
+                Assert.True(Config.CanVersionCheck);
+                Assert.Equal("CheckError", Config.NewVersion);
+                Assert.False(Config.CanUpdate);
+            }
+            finally
+            {
+                updateUrl.SetValue(Config, named);
+                listener.Stop();
+            }
+            await answer;
         }
     }
 }

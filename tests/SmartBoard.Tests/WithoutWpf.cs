@@ -13,7 +13,8 @@ namespace SmartBoard.Tests
     /// Base of the tests that load SmartBoard. Mono has no PresentationFramework, yet reading
     /// SmartBoard's assembly attributes (as the language resources' manager does) needs the type
     /// of one of them, WPF's ThemeInfo. An assembly of that name holding an empty attribute type
-    /// is handed to Mono whenever it asks for PresentationFramework.
+    /// and the MessageBoxButton enum (named by the update check's answer handler) is handed to
+    /// Mono whenever it asks for PresentationFramework.
     /// </summary>
     public abstract class WithoutWpf
     {
@@ -31,6 +32,7 @@ namespace SmartBoard.Tests
                     var assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(e.Name), AssemblyBuilderAccess.Run);
                     var module = assembly.DefineDynamicModule("PresentationFramework");
                     Type location = module.DefineEnum("System.Windows.ResourceDictionaryLocation", TypeAttributes.Public, typeof(int)).CreateType();
+                    module.DefineEnum("System.Windows.MessageBoxButton", TypeAttributes.Public, typeof(int)).CreateType();
                     var attribute = module.DefineType("System.Windows.ThemeInfoAttribute", TypeAttributes.Public, typeof(Attribute));
                     attribute.DefineConstructor(MethodAttributes.Public, CallingConventions.Standard, new[] { location, location }).GetILGenerator().Emit(OpCodes.Ret);
                     attribute.CreateType();

@@ -911,6 +911,8 @@ namespace SmartBoard.Model
                 list.Reverse();
                 
                 System.Version next = System.Version.Parse("0.0.0.0");
+                // The newest version below the running one; the name order alone puts 1.9 above 1.10.
+                System.Version old = next;
                 foreach (string dataFile in list)
                 {
                     // 백업 파일 가져오기.
@@ -920,10 +922,10 @@ namespace SmartBoard.Model
                         string[] arrFilePaths = fileNameOnly.Split('_');
                         string version = arrFilePaths[fileNameOnly.Split('_').Length - 1];
                         next = System.Version.Parse(version);
-                        if (next < System.Version.Parse(this.NowVersion))
+                        if (next < System.Version.Parse(this.NowVersion) && next > old)
                         {
                             _oldVersionFile = dataFile;
-                            break;
+                            old = next;
                         }
                     }
                     catch {
@@ -933,7 +935,7 @@ namespace SmartBoard.Model
 
                 OnPropertyChanged("CanRestore");
 
-                return next.ToString();
+                return old.ToString();
             }
         }
 
@@ -1090,7 +1092,8 @@ namespace SmartBoard.Model
         private void client_DownloadStringCompleted(object sender, System.Net.DownloadStringCompletedEventArgs e)
         {
             // 에러 발생하면
-            if (e.Error != null)
+            // An answer without the '|' between version and file name counts as an error too.
+            if (e.Error != null || !e.Result.Contains("|"))
             {
                 _newVersion = "0.0.0.0";
                 _newVersionFileName = string.Empty;
@@ -1166,6 +1169,9 @@ namespace SmartBoard.Model
             catch (System.Exception error)
             {
                 SmartBoard.Common.Utils.MessageBox(error.ToString());
+                IsUpdating = false;
+                OnPropertyChanged("CanUpdate");
+                CanVersionCheck = true;
                 return;
             }
 
@@ -1190,6 +1196,13 @@ namespace SmartBoard.Model
             // 에러 발생하면
             if (e.Error != null)
             {                
+                SmartBoard.Common.Utils.MessageBox("Update Error");
+            }
+            // Only a file whose signature Windows trusts is started; any other is deleted, so
+            // Restore never offers it either.
+            else if (!INFRA.WINAPI.IsTrustedFile((string)e.UserState))
+            {
+                System.IO.File.Delete((string)e.UserState);
                 SmartBoard.Common.Utils.MessageBox("Update Error");
             }
             else
@@ -1218,8 +1231,10 @@ namespace SmartBoard.Model
                 System.Diagnostics.Process.Start(_oldVersionFile);
                 Common.Engine.ForceExit();
             }
-            catch
-            { }
+            catch (System.Exception error)
+            {
+                SmartBoard.Common.Utils.MessageBox(error.ToString());
+            }
         }
         #endregion
 
