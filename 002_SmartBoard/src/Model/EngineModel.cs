@@ -571,14 +571,16 @@ namespace SmartBoard.Model
           IndicatorWindowViewModel.ProgressTotal = 0;
           IndicatorWindowViewModel.IsVisible = true;
 
-          NowDocumentModel.Dispose();
-
           BinaryFormatter formatter = new BinaryFormatter();
+          formatter.Binder = new DocumentBinder();
 
+          // The open document is given up only once the file has been read whole.
           using (Stream stream = File.Open(filePath, FileMode.Open, FileAccess.Read))
             {
-            NowDocumentModel = (DocumentModel)formatter.Deserialize(stream);
-            NowDocumentModel.DeserializeComplete();
+            DocumentModel document = (DocumentModel)formatter.Deserialize(stream);
+            document.DeserializeComplete();
+            NowDocumentModel.Dispose();
+            NowDocumentModel = document;
             }
           }
 
@@ -588,6 +590,35 @@ namespace SmartBoard.Model
         {
         IndicatorWindowViewModel.IsVisible = false;
         SmartBoard.Common.Utils.MessageBox(ex.ToString(), MessageBoxButton.OK);
+        }
+      }
+
+    /// <summary>
+    /// A document file may name only the types a saved document holds: the document, its tabs,
+    /// pages and objects, and the collections that carry them. Any other type stops the load.
+    /// </summary>
+    private sealed class DocumentBinder : System.Runtime.Serialization.SerializationBinder
+      {
+      public override Type BindToType(string assemblyName, string typeName)
+        {
+        Type type = Type.GetType(typeName + ", " + assemblyName);
+        if (type == null || !IsDocumentType(type))
+          throw new System.Runtime.Serialization.SerializationException(typeName);
+        return type;
+        }
+
+      private static bool IsDocumentType(Type type)
+        {
+        if (type.IsArray)
+          return IsDocumentType(type.GetElementType());
+        if (type.IsGenericType)
+          {
+          Type definition = type.GetGenericTypeDefinition();
+          return (definition == typeof(List<>) || definition == typeof(System.Collections.ObjectModel.ObservableCollection<>) || definition.DeclaringType == typeof(System.Collections.ObjectModel.ObservableCollection<>))
+            && type.GetGenericArguments().All(IsDocumentType);
+          }
+        return type == typeof(DocumentModel) || type == typeof(TabModel) || type == typeof(SceneModel) || type == typeof(ExtendedInkCanvas.Model.DataModel)
+          || type == typeof(ExtendedInkCanvas.Model.CustomObjectModel) || type == typeof(ExtendedInkCanvas.Model.CustomObjectTypes);
         }
       }
 
