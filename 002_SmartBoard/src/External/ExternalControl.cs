@@ -193,28 +193,34 @@ namespace SmartBoard.External
                 int height = (int)(pt1.PageSetup.SlideHeight * 2);
 
                 int index = 0;
-                foreach (var slide in pt1.Slides)
+                try
                 {
-                    // A fresh GUID per file means repeated exports into the same folder never
-                    // overwrite each other.
-                    var pngPath = Path.Combine(savePath, Guid.NewGuid() + ".png");
-                    slide.Export(pngPath, "PNG", width, height);
-                    pathList.Add(pngPath);
-                    Marshal.ReleaseComObject(slide);
-                    if (loadingAction != null)
+                    foreach (var slide in pt1.Slides)
                     {
-                        loadingAction(index, count);
+                        // A fresh GUID per file means repeated exports into the same folder never
+                        // overwrite each other.
+                        var pngPath = Path.Combine(savePath, Guid.NewGuid() + ".png");
+                        slide.Export(pngPath, "PNG", width, height);
+                        pathList.Add(pngPath);
+                        Marshal.ReleaseComObject(slide);
+                        if (loadingAction != null)
+                        {
+                            loadingAction(index, count);
+                        }
+                        index++;
                     }
-                    index++;
                 }
-                // Close must come before ReleaseComObject, since a released wrapper can no longer
-                // be called.
-                pt1.Close();
-                Marshal.ReleaseComObject(pt1);
-                pt1 = null;
-                Marshal.ReleaseComObject(pt);
-                objPPT.Quit();
-                objPPT = null;
+                finally
+                {
+                    // Close must come before ReleaseComObject, since a released wrapper can no
+                    // longer be called. A failed export closes PowerPoint too.
+                    pt1.Close();
+                    Marshal.ReleaseComObject(pt1);
+                    pt1 = null;
+                    Marshal.ReleaseComObject(pt);
+                    objPPT.Quit();
+                    objPPT = null;
+                }
 
                 if (loadingAction != null)
                 {
@@ -953,7 +959,7 @@ namespace SmartBoard.External
             };
             // The process is not waited on. The call returns before powercfg has finished, and its
             // exit code is never read.
-            System.Diagnostics.Process.Start(processStartInfo);
+            System.Diagnostics.Process.Start(processStartInfo)?.Dispose();
         }
 
         /// <summary>

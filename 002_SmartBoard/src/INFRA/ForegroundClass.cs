@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
 using System.Text;
@@ -14,6 +15,7 @@ namespace INFRA
         WINAPI.WinEventDelegate foregroundDelegate = null;
         activeWinDelegate m_eventDelegate = null;
         IntPtr m_hHook = System.IntPtr.Zero;
+        GCHandle m_delegateHandle;
         private IntPtr m_FormHandle = System.IntPtr.Zero;
         private IntPtr m_OverlayHandle = System.IntPtr.Zero;
 
@@ -64,8 +66,8 @@ namespace INFRA
             // the first event arrives.
             CheckForgroundWindow(CurrentForgroundWindow());
 
-            // Kept in a field so the delegate stays reachable while native code holds the hook; a
-            // delegate left only in a local could be collected and the callback would then fail.
+            // Kept in a field, and pinned by a handle while the hook is in place, so the delegate
+            // stays reachable as long as native code can call it, even when this object is dropped.
             foregroundDelegate = new WINAPI.WinEventDelegate(WinForegroundEventProc);
             // Hook all system events from foreground (0x0003) up to the end of the system range (0x00FF)
             m_hHook = WINAPI.SetWinEventHook(0x0003u, 0x00FFu, IntPtr.Zero, foregroundDelegate, 0, 0, 0u);
@@ -73,6 +75,7 @@ namespace INFRA
             {
                 return false;
             }
+            m_delegateHandle = GCHandle.Alloc(foregroundDelegate);
             return true;
         }
 
@@ -83,11 +86,12 @@ namespace INFRA
             m_eventDelegate = null;
 
             // Zeroing the handle after unhooking lets Close run again from Dispose or the
-            // finalizer without unhooking twice.
-            if (m_hHook != IntPtr.Zero)
+            // finalizer without unhooking twice. The unhook fails off the installing thread, as on
+            // the finalizer's; the hook and the pinned delegate then stay.
+            if (m_hHook != IntPtr.Zero && WINAPI.UnhookWinEvent(m_hHook))
             {
-                WINAPI.UnhookWinEvent(m_hHook);
                 m_hHook = IntPtr.Zero;
+                m_delegateHandle.Free();
             }
         }
 
@@ -199,9 +203,10 @@ namespace INFRA
                 case 0x0015:
                     break;
                 // Covers the foreground event and every other event in the hooked range not listed
-                // above, using the window that raised it.
+                // above. The window in front is checked, not the one that raised the event, which
+                // may be a background window being minimized.
                 default:
-                    CheckForgroundWindow(hwnd);
+                    CheckForgroundWindow(WINAPI.GetForegroundWindow());
                     break;
             }
         }

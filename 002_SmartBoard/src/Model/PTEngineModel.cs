@@ -133,8 +133,9 @@ namespace SmartBoard.Model
                 if (this._nowActiveInfo != value)
                     this.SelectedEditingMode = ExtendedInkCanvas.ExtendedInkCanvas.EditingMode.Ink;
                 this._nowActiveInfo = value;
-                this.OnPropertyChanged("ActiveInfo");
+                this.OnPropertyChanged("NowActiveInfo");
                 this.OnPropertyChanged("ActiveWindowCategory");
+                this.OnPropertyChanged("CanSlideShow");
             }
         }
 
@@ -159,8 +160,8 @@ namespace SmartBoard.Model
                     return PTEngineModel.ActiveWindowCategories.Normal;
                 if (this.NowActiveInfo == INFRA.ACTIVEWINDOWTYPE.WINTYPE_SLIDESHOW)
                     return PTEngineModel.ActiveWindowCategories.SlideShow;
-                // The CanSlideShow change is announced only here, when a binding reads the
-                // category and it is Office.
+                // The setter announces every CanSlideShow change; here it is announced again
+                // when a binding reads the category and it is Office.
                 this.OnPropertyChanged("CanSlideShow");
                 return PTEngineModel.ActiveWindowCategories.Office;
             }

@@ -197,7 +197,6 @@ namespace SmartBoard.Model
         public SceneModel SceneAdd(bool isLast = true)
         {
             SceneModel m = new SceneModel();
-            OnPropertyChanged("SceneInfo");
             if (isLast)
             {
                 Scenes.Add(m);
@@ -207,6 +206,7 @@ namespace SmartBoard.Model
                 int selectIndex = Scenes.IndexOf(SelectedScene);
                 Scenes.Insert(selectIndex + 1, m);
             }
+            OnPropertyChanged("SceneInfo");
             foreach (var s in Scenes)
             {
                 s.Update();

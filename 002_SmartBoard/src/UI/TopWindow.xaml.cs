@@ -87,8 +87,8 @@ namespace SmartBoard.UI
             Model.Common.Engine.InitWidth = Width;
             Model.Common.Engine.InitHeight = Height;
 
-            this.Left = screen.WorkingArea.Left;
-            this.Top = screen.WorkingArea.Top;
+            this.Left = screen.Bounds.Left;
+            this.Top = screen.Bounds.Top;
         }
 
         private void Window_Deactivated(object sender, EventArgs e)

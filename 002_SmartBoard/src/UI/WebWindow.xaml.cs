@@ -67,9 +67,15 @@ namespace SmartBoard.UI
             }
         }
 
+        /// <summary>
+        /// Set while web_Navigated copies the shown address into the view-model, so that copy
+        /// does not navigate again.
+        /// </summary>
+        private bool _isNavigated;
+
         void model_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "Url")
+            if (e.PropertyName == "Url" && !_isNavigated)
             {
 
                 var viewModel = this.DataContext as ToolWebWindowViewModel;
@@ -123,8 +129,10 @@ namespace SmartBoard.UI
         {
             var viewModel = this.DataContext as ToolWebWindowViewModel;
             // Keeps the view-model Url in step with the page actually shown, including back,
-            // forward and link clicks.
+            // forward and link clicks, without loading that page again.
+            _isNavigated = true;
             viewModel.Url = e.Uri.OriginalString;
+            _isNavigated = false;
         }
         #endregion
 

@@ -108,10 +108,11 @@ namespace SmartBoard.UI
         #endregion
 
         /// <summary>
-        /// Where the current swipe began, in this control's coordinates. It is reset to (0,0) when
-        /// a press or drag lands on a Thumb or Image, and after the toolbar is hidden.
+        /// Where the current swipe began, in this control's coordinates. It is reset to no point
+        /// (NaN, which no distance passes) when a press or drag lands on a Thumb or Image, and after
+        /// the toolbar is hidden; only a new press starts another swipe.
         /// </summary>
-        Point _pointStart = new Point();
+        Point _pointStart = new Point(double.NaN, double.NaN);
 
         /// <summary>
         /// 생성자
@@ -179,7 +180,7 @@ namespace SmartBoard.UI
             {
                 // A press on a Thumb or an Image does not start a swipe. This includes the icons
                 // inside the background, image and remove buttons.
-                _pointStart = new Point();
+                _pointStart = new Point(double.NaN, double.NaN);
                 return;
             }
 
@@ -196,7 +197,7 @@ namespace SmartBoard.UI
                 {
                     // Dragging across a Thumb or Image drops the start point, so that drag is not
                     // counted as a swipe.
-                    _pointStart = new Point();
+                    _pointStart = new Point(double.NaN, double.NaN);
                     return;
                 }
 
@@ -209,8 +210,8 @@ namespace SmartBoard.UI
                 {
                     Engine.IsHideToolbar = true;
 
-                    // The start point resets to (0,0), not to the current pointer position.
-                    _pointStart = new Point();
+                    // The start point resets to no point, not to the current pointer position.
+                    _pointStart = new Point(double.NaN, double.NaN);
                 }
             }
         }

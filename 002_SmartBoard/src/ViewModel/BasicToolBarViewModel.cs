@@ -211,7 +211,7 @@ namespace SmartBoard.ViewModel {
 		/// NowDate and NowTime read DateTime.Now on each get and are never cached. Only a change
 		/// notification makes the view show a new value.
 		/// </summary>
-		public string NowTime { get { return DateTime.Now.ToString("HH:mm tt", _cultureEnUs); } }
+		public string NowTime { get { return DateTime.Now.ToString("hh:mm tt", _cultureEnUs); } }
 
 
 

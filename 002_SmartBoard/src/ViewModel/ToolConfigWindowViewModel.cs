@@ -947,6 +947,11 @@ namespace SmartBoard.ViewModel
                 // Config stores the copy in the data folder, not the path the user picked.
                 Config.LogoImage = dstFileName;
             }
+            else
+            {
+                // The loaded path, or the default one after OnRestoreDefault.
+                Config.LogoImage = LogoImage;
+            }
 
             Config.Language = Language;
 

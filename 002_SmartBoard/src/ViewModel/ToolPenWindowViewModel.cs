@@ -248,8 +248,13 @@ namespace SmartBoard.ViewModel
                 pen = Brushes[SelectedPenIndex];
             }
 
-            // In config mode the choice goes only to the config model, and this returns before any
-            // custom pen is applied. The engines are never touched here.
+            if (customPen != null)
+            {
+                pen = customPen;
+            }
+
+            // In config mode the choice, a custom pen included, goes only to the config model.
+            // The engines are never touched here.
             if (_toolConfigModel != null)
             {
                 if (_penNumber == 1)
@@ -261,11 +266,6 @@ namespace SmartBoard.ViewModel
                     _toolConfigModel.Pen2 = pen;
                 }
                 return;
-            }
-
-            if (customPen != null)
-            {
-                pen = customPen;
             }
 
             // PT mode only redirects pen 1. Pen 2 always goes to Engine.SelectedPen2, and a pen

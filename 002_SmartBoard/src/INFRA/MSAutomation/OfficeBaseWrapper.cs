@@ -123,10 +123,10 @@ namespace INFRA.MSAutomation
         {
             if (DebugUtil.IS_TRUE(a_oElement != null, "isSlideTab is null"))
             {
-                // The name is upper-cased before comparing, which is why the English entry is
-                // stored as "SLIDE SHOW".
+                // Both names are upper-cased before comparing, so the mixed-case entries, such as
+                // the Spanish one, match as well as "SLIDE SHOW".
                 string strName = a_oElement.Current.Name.ToUpper();
-                if (strName == GetUiResourceStr("슬라이드 쇼", UiDisplayLanguage))
+                if (strName == GetUiResourceStr("슬라이드 쇼", UiDisplayLanguage).ToUpper())
                 {
                     return true;
                 }
@@ -730,6 +730,8 @@ namespace INFRA.MSAutomation
             }
 
             AE_INFO_DEBUG(oElement, "Find:Ribbon Tabs");
+            // A container found by an earlier scan must not stand in for one this scan misses.
+            _oRibbonMenuTabs = null;
             do
             {
                 // This match also sets UiDisplayLanguage, and every later name lookup reads that
@@ -841,13 +843,20 @@ namespace INFRA.MSAutomation
             SubscribePropertyChange(a_oRibbonTab);
 
             // The cast yields null unless the pattern that ran was SelectionItem. The pin step
-            // runs only after a successful select.
-            var selectionPattern = SelectElement(a_oRibbonTab) as SelectionItemPattern;
-            if (selectionPattern != null)
+            // runs only after a successful select. The handler goes even when either step throws.
+            SelectionItemPattern selectionPattern;
+            try
             {
-                OnPinTheRibbon(_oMainRootRibbon);
+                selectionPattern = SelectElement(a_oRibbonTab) as SelectionItemPattern;
+                if (selectionPattern != null)
+                {
+                    OnPinTheRibbon(_oMainRootRibbon);
+                }
             }
-            UnsubscribePropertyChange(a_oRibbonTab);
+            finally
+            {
+                UnsubscribePropertyChange(a_oRibbonTab);
+            }
 
             return selectionPattern;
         }

@@ -120,6 +120,8 @@ namespace SmartBoard.UI.Component
             _modalHideTimer.Tick += _modalHideTimer_Tick;
             _modalHideTimer.Interval = TimeSpan.FromSeconds(0.2);
             SmartBoard.Model.Common.Engine.PropertyChanged += Engine_PropertyChanged;
+            // A closed window lets go of the engine, which outlives every palette.
+            Closed += (sender, e) => SmartBoard.Model.Common.Engine.PropertyChanged -= Engine_PropertyChanged;
         }
 
         /// <summary>
@@ -322,12 +324,12 @@ namespace SmartBoard.UI.Component
                 var origin = ps.CompositionTarget.TransformFromDevice.Transform(new System.Windows.Point(Config.MonitorInfo.Bounds.Left, Config.MonitorInfo.Bounds.Top));
 
                 //window가 아래쪽으로 나오는게 불가능함, 창 크기만큼 위로 이동
-                if (size.Y < endBtmHeight)
+                if (origin.Y + size.Y < endBtmHeight)
                 {
-                    // If the bottom would pass the monitor height, the palette moves up by the
-                    // overflow. Top 900 and Height 300 on a 1080-high monitor give 1200, so Top
-                    // becomes 780.
-                    double distance = endBtmHeight - size.Y;
+                    // If the bottom would pass the monitor's bottom edge, the palette moves up by
+                    // the overflow. Top 900 and Height 300 on a 1080-high monitor at 0 give 1200,
+                    // so Top becomes 780.
+                    double distance = endBtmHeight - (origin.Y + size.Y);
                     this.Top -= distance;
                 }
 
@@ -366,10 +368,10 @@ namespace SmartBoard.UI.Component
                 }
                 else
                 {
-                    // Same rule with the button's right edge, measured against half the monitor
-                    // width.
+                    // Same rule with the button's right edge, measured against the monitor's
+                    // horizontal center.
                     double endWidth = ab.X + buttonPoint.X;
-                    if (endWidth > size.X / 2)
+                    if (endWidth > origin.X + size.X / 2)
                     {
                         Left = ab.X - selfPoint.X;
                         if (this.DataContext != null && this.DataContext is SmartBoard.ViewModel.ToolWindowBase)

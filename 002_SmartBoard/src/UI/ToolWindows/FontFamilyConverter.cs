@@ -33,7 +33,7 @@ namespace SmartBoard.UI.ToolWindows
 
                 return f.Source;
             }
-            return Config.FontList.Where(p => p.Source == "Arial").SingleOrDefault(); ;
+            return Config.FontList.Where(p => p.Source == "Arial").Select(p => p.Source).SingleOrDefault(); ;
         }
     }
 }
