@@ -79,7 +79,7 @@ namespace ExtendedInkCanvas {
             set { SetValue(NowDataModelProperty, value); }
         }
         public static readonly DependencyProperty NowDataModelProperty = DependencyProperty.Register(
-            "NowDataModel", typeof(DataModel), typeof(ExtendedInkCanvas), new PropertyMetadata(new DataModel()));
+            "NowDataModel", typeof(DataModel), typeof(ExtendedInkCanvas), new PropertyMetadata(null));
 
 
 
@@ -462,6 +462,8 @@ namespace ExtendedInkCanvas {
         public ExtendedInkCanvas() {
             this._thumbTimer.Tick += new EventHandler(this._thumbTimer_Tick);
             this._thumbTimer.Interval = TimeSpan.FromSeconds(2);
+            // Each canvas starts with a page of its own; a binding or style still replaces it.
+            SetCurrentValue(NowDataModelProperty, new DataModel());
         }
 
         static ExtendedInkCanvas() {
@@ -714,7 +716,11 @@ namespace ExtendedInkCanvas {
             // The palm flag is cleared on every up, even when this input was not the palm.
             _isPalm = false;
 
-            if (_collectedPoints.ContainsKey(deviceId) == false) return;
+            if (_collectedPoints.ContainsKey(deviceId) == false) {
+                // Nothing was collected, as in None mode, yet the down captured the stylus.
+                Stylus.Capture(null);
+                return;
+            }
             var eventPoints = e.GetStylusPoints(this, _collectedPoints[deviceId].Description);
 
             // The up event's points are added before the stroke is finished so its last segment
@@ -1237,9 +1243,9 @@ namespace ExtendedInkCanvas {
 
             if (model.Width > this.ActualWidth ||
                 model.Height > this.ActualHeight) {
-                // The longer side over the limit is scaled to the control size and the other side
-                // is kept in proportion: 2000×1000 in an 800-wide control becomes 800×400.
-                if (model.Width > model.Height && model.Width > this.ActualWidth) {
+                // The side that overflows more, for the control's size, is scaled to the control
+                // and the other kept in proportion: 2000×1000 in an 800×600 control becomes 800×400.
+                if (model.Width / this.ActualWidth > model.Height / this.ActualHeight) {
                     var oldWidth = model.Width;
                     model.Width = this.ActualWidth;
                     model.Height = model.Height * (this.ActualWidth / oldWidth);

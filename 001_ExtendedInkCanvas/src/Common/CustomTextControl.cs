@@ -87,9 +87,9 @@ namespace ExtendedInkCanvas.Common
                 {
                     Point p = model.CursorPosition;
                     int i = _textBox.GetCharacterIndexFromPoint(p, true);
-                    // Removes any currently selected text before the caret is placed at the index
-                    // nearest the stored point.
-                    _textBox.SelectedText = "";
+                    // Collapses any selection, leaving its text, before the caret is placed at the
+                    // index nearest the stored point.
+                    _textBox.SelectionLength = 0;
                     _textBox.SelectionStart = 0;
                     _textBox.SelectionStart = i;
                     _textBox.SelectionLength = 0;

@@ -616,7 +616,7 @@ namespace ExtendedInkCanvas.Model
                     // Every model on the DataModel runs this handler with the same args. When
                     // several are hit, the one with the higher index in ObjectModels ends up in
                     // SelectedModel, and a model with a lower index than the current holder
-                    // returns without claiming it.
+                    // returns without claiming it. A holder that is replaced is deselected.
                     int oldIndex = NowDataModel.ObjectModels.IndexOf(this);
                     int newIndex = NowDataModel.ObjectModels.IndexOf(e.SelectedModel);
                     // oldIndex 이 작을수록 (인덱스 순서는 위쪽 그림일 수록 낮음)
@@ -624,6 +624,7 @@ namespace ExtendedInkCanvas.Model
                     {
                         return;
                     }
+                    e.SelectedModel.IsSelected = false;
                 }
                 e.SelectedModel = this;
                 IsSelected = true;

@@ -388,6 +388,7 @@ namespace ExtendedInkCanvas.Model
             OnPropertyChanged("IsSingleSelect");
             OnPropertyChanged("Angle");
             OnPropertyChanged("IsStroke");
+            OnPropertyChanged("IsImage");
             // Hidden first so that an empty selection returns hidden; X, Y, Width and Height then
             // keep their previous values.
             IsVisible = false;

@@ -52,9 +52,8 @@ namespace ExtendedInkCanvas.Model
         /// </summary>
         public void Update(int deviceId, Point? lastPoint = null)
         {
-            // The cursor is shown only when the id is lower than the number of registered cursors,
-            // not merely when it is present.
-            if (lastPoint != null && CursorDictionary.Count > deviceId)
+            // The cursor is shown only for a registered id.
+            if (lastPoint != null && CursorDictionary.ContainsKey(deviceId))
             {
                 if (CursorDictionary[deviceId].IsVisible == Visibility.Collapsed)
                 {
@@ -80,7 +79,7 @@ namespace ExtendedInkCanvas.Model
         /// </summary>
         public void Update(int deviceId, Point? lastPoint, Visibility visibility)
         {
-            if (lastPoint != null && CursorDictionary.Count > deviceId)
+            if (lastPoint != null && CursorDictionary.ContainsKey(deviceId))
             {
                 CursorDictionary[deviceId].IsVisible = visibility;
                 CursorDictionary[deviceId].X = lastPoint.Value.X;
