@@ -840,26 +840,26 @@ namespace SmartBoard.ViewModel
             EmailSender = Config.DefaultProperties["EmailSender"];
             // Flags in DefaultProperties are strings; only "1" yields true and any other value
             // yields false.
-            EmailTLS = (bool)(Config.DefaultProperties["EmailTLS"] == "1");
+            EmailTLS = Config.DefaultProperties["EmailTLS"] == "1";
 
             EmailTitle = Config.DefaultProperties["EmailTitle"];
             EmailText = Config.DefaultProperties["EmailText"];
 
             // 프린트 초기화.
             PrinterIndex = int.Parse(Config.DefaultProperties["PrinterIndex"]);
-            PrinterPageNumber = (bool)(Config.DefaultProperties["PrinterPageNumber"] == "1");
-            PrinterDate = (bool)(Config.DefaultProperties["PrinterDate"] == "1");
-            PrinterPrintText = (bool)(Config.DefaultProperties["PrinterPrintText"] == "1");
+            PrinterPageNumber = Config.DefaultProperties["PrinterPageNumber"] == "1";
+            PrinterDate = Config.DefaultProperties["PrinterDate"] == "1";
+            PrinterPrintText = Config.DefaultProperties["PrinterPrintText"] == "1";
             PrinterText = Config.DefaultProperties["PrinterText"];
 
             // 스캐너 초기화.
             ScannerIndex = int.Parse(Config.DefaultProperties["ScannerIndex"]);
 
-            UseMouseCursor = (bool)(Config.DefaultProperties["UseMouseCursor"] == "1");
-            UseHandEraser = (bool)(Config.DefaultProperties["UseHandEraser"] == "1");
-            UseTouchKeyboard = (bool)(Config.DefaultProperties["UseTouchKeyboard"] == "1");
+            UseMouseCursor = Config.DefaultProperties["UseMouseCursor"] == "1";
+            UseHandEraser = Config.DefaultProperties["UseHandEraser"] == "1";
+            UseTouchKeyboard = Config.DefaultProperties["UseTouchKeyboard"] == "1";
 
-            UseCustomLogo = (bool)(Config.DefaultProperties["UseCustomLogo"] == "1");
+            UseCustomLogo = Config.DefaultProperties["UseCustomLogo"] == "1";
             LogoImage = Config.DefaultProperties["LogoImage"];
             // Both logo fields get the same default path, so OnApply sees no change and copies
             // nothing.
@@ -868,7 +868,7 @@ namespace SmartBoard.ViewModel
             Language = Config.DefaultProperties["Language"];
 
             // Monitor OFF
-            MonitorOff = (bool)(Config.DefaultProperties["MonitorOff"] == "1");
+            MonitorOff = Config.DefaultProperties["MonitorOff"] == "1";
             // The screen-off time index is reset to the first entry rather than read from the
             // defaults.
             MonitorOffTimeIndex = 0;

@@ -26,7 +26,7 @@ namespace SmartBoard.UI.Component
         public object CommandParameter
         {
 
-            get { return (object)this.GetValue(CustomTouchButton.CommandParameterProperty); }
+            get { return this.GetValue(CustomTouchButton.CommandParameterProperty); }
             set { this.SetValue(CustomTouchButton.CommandParameterProperty, value); }
         }
 

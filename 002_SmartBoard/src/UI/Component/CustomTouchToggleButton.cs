@@ -28,7 +28,7 @@ namespace SmartBoard.UI.Component
         public object CommandParameter
         {
 
-            get { return (object)this.GetValue(CustomTouchToggleButton.CommandParameterProperty); }
+            get { return this.GetValue(CustomTouchToggleButton.CommandParameterProperty); }
             set { this.SetValue(CustomTouchToggleButton.CommandParameterProperty, value); }
         }
         public bool? IsChecked
