@@ -552,15 +552,15 @@ namespace ExtendedInkCanvas {
             var width = p.Bounds.Width;
             var height = p.Bounds.Height;
 
-            // This product is the contact area; with limitPalmWidth at 770, a 30×30 contact (900)
+            // This product is the contact area; with limitPalmArea at 770, a 30×30 contact (900)
             // starts palm handling and a 20×20 one (400) does not.
-            double palmWidth = width * height;
+            double palmArea = width * height;
 
-            double limitPalmWidth = 770;
+            double limitPalmArea = 770;
 
             // okArea keeps palm handling to one contact at a time until that contact's touch up
             // clears it.
-            if (palmWidth >= limitPalmWidth && okArea == false) {
+            if (palmArea >= limitPalmArea && okArea == false) {
 
 
                 okArea = true;
@@ -888,15 +888,13 @@ namespace ExtendedInkCanvas {
             if (SelectedEditingMode == EditingMode.Select || SelectedEditingMode == EditingMode.SelectCapture || SelectedEditingMode == EditingMode.Text) {
                 // The selection box spans the first collected point and the first point of this
                 // move, whatever direction the drag goes.
-                var pozBase = _collectedPoints[deviceId][0];
-                var posA = pozBase.ToPoint();
-                var posB = eventPoints[0];
+                var posA = _collectedPoints[deviceId][0].ToPoint();
 
-                var Ax = posB.X;//最終
-                var Ay = eventPoints[0].Y;//最終
+                var endX = eventPoints[0].X;//最終
+                var endY = eventPoints[0].Y;//最終
 
-                var Bx = eventPoints[0].X - posA.X;
-                var By = eventPoints[0].Y - posA.Y;
+                var deltaX = eventPoints[0].X - posA.X;
+                var deltaY = eventPoints[0].Y - posA.Y;
 
                 double left = 0d;
                 double top = 0d;
@@ -905,27 +903,27 @@ namespace ExtendedInkCanvas {
 
                 // Each branch keeps width and height non-negative; from (100,100) to (40,160) the
                 // box is left 40, top 100, width 60, height 60.
-                if (Bx >= 0 && By >= 0) {
+                if (deltaX >= 0 && deltaY >= 0) {
                     left = posA.X;
                     top = posA.Y;
-                    width = Bx;
-                    height = By;
-                } else if (Bx <= 0 && By >= 0) {
-                    left = Ax;
+                    width = deltaX;
+                    height = deltaY;
+                } else if (deltaX <= 0 && deltaY >= 0) {
+                    left = endX;
                     top = posA.Y;
-                    width = posA.X - Ax;
-                    height = Ay - posA.Y;
+                    width = posA.X - endX;
+                    height = endY - posA.Y;
 
-                } else if (Bx <= 0 && By <= 0) {
-                    left = Ax;
-                    top = Ay;
-                    width = posA.X - Ax;
-                    height = posA.Y - Ay;
-                } else if (Bx >= 0 && By <= 0) {
+                } else if (deltaX <= 0 && deltaY <= 0) {
+                    left = endX;
+                    top = endY;
+                    width = posA.X - endX;
+                    height = posA.Y - endY;
+                } else if (deltaX >= 0 && deltaY <= 0) {
                     left = posA.X;
-                    top = Ay;
-                    width = Bx;
-                    height = posA.Y - Ay;
+                    top = endY;
+                    width = deltaX;
+                    height = posA.Y - endY;
                 }
 
                 Canvas.SetLeft(_multiSelectBox, left);
@@ -994,12 +992,12 @@ namespace ExtendedInkCanvas {
                     // A box under 3 in both directions counts as a tap and selects at one point;
                     // anything larger selects by area.
                     if (rect.Width < 3 && rect.Height < 3) {
-                        var aty = new SelectionEventArgs(new Point(rect.Left, rect.Top));
-                        NowDataModel.RaiseSelectionComplete(aty);
+                        var args = new SelectionEventArgs(new Point(rect.Left, rect.Top));
+                        NowDataModel.RaiseSelectionComplete(args);
                         this.RaiseSelectionChanged();
                     } else {
-                        var aty = new MultiSelectionEventArgs(rect);
-                        NowDataModel.RaiseMultiSelectionComplete(aty);
+                        var args = new MultiSelectionEventArgs(rect);
+                        NowDataModel.RaiseMultiSelectionComplete(args);
                         this.RaiseSelectionChanged();
                     }
                 }
@@ -1020,11 +1018,11 @@ namespace ExtendedInkCanvas {
                 // The crop rectangle is truncated to whole pixels and must lie inside the rendered
                 // bitmap, or CroppedBitmap throws.
                 CroppedBitmap cb = new CroppedBitmap(CreateRender(), new System.Windows.Int32Rect((int)rect.Left, (int)rect.Top, (int)rect.Width, (int)rect.Height));
-                PngBitmapEncoder pbeA = new PngBitmapEncoder();
-                pbeA.Frames.Add(BitmapFrame.Create(cb));
+                PngBitmapEncoder encoder = new PngBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create(cb));
 
                 using (MemoryStream png = new MemoryStream()) {
-                    pbeA.Save(png);
+                    encoder.Save(png);
                     png.Position = 0;
                     // Setting Capacity to Length makes GetBuffer return exactly the PNG bytes with
                     // no unused tail.
