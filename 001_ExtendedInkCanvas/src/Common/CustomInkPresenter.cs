@@ -172,8 +172,7 @@ namespace ExtendedInkCanvas.Common
                 }
                 else
                 {
-                    var stroke = e.HitStroke;
-                    this.Strokes.Remove(stroke);
+                    this.Strokes.Remove(e.HitStroke);
                 }
             }
             if (this.Strokes.Count == 0)

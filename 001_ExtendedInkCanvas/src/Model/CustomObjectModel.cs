@@ -533,13 +533,11 @@ namespace ExtendedInkCanvas.Model
         {
             //점(x0, y0)을 원점으로 rad만큼 회전시키는 2D 회전행렬을 원점(0, 0)에 이동시킨 Vector.
 
-            var movedVector = new System.Windows.Vector()
+            return new System.Windows.Vector()
             {
                 X = x0 * Math.Cos(rad) - y0 * Math.Sin(rad),
                 Y = x0 * Math.Sin(rad) + y0 * Math.Cos(rad)
             };
-
-            return movedVector;
         }
 
 
@@ -637,12 +635,10 @@ namespace ExtendedInkCanvas.Model
             bool checkIsSelected = false;
             if (CustomObjectType == CustomObjectTypes.Stroke)
             {
-                var rectObj = e.SelectionRect;
-                
                 // Moves the box into the stroke-local frame set up by the stroke constructor, the
                 // same shift the single-selection point gets.
                 Rect movedRect = new Rect(
-                    rectObj.Left - X,
+                    e.SelectionRect.Left - X,
                     e.SelectionRect.Top - Y,
                     e.SelectionRect.Width,
                     e.SelectionRect.Height);
@@ -756,8 +752,7 @@ namespace ExtendedInkCanvas.Model
                 {
                     // This is the array that LoadImage wrapped, so the image file bytes are saved
                     // as they were loaded.
-                    byte[] buffer = _imageMemory.GetBuffer();
-                    info.AddValue("_imageMemory", buffer);
+                    info.AddValue("_imageMemory", _imageMemory.GetBuffer());
                 }
             }
         }

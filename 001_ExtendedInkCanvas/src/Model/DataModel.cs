@@ -178,11 +178,9 @@ namespace ExtendedInkCanvas.Model {
                                     data[x + 3] = color.A;
                                 }
                             }
-                            var source = BitmapSource.Create(
+                            _thumbSource = BitmapSource.Create(
                                 width, height, 72.0, 72.0, PixelFormats.Bgra32,
                                 null, data, rawStride);
-
-                            _thumbSource = source;
                         }
                         else
                         {
@@ -260,9 +258,7 @@ namespace ExtendedInkCanvas.Model {
             // Waits a millisecond before reading the clock so that two pages created back to back
             // are less likely to get the same tick value as their Key.
             System.Threading.Thread.Sleep(1);
-            var key = DateTime.Now.Ticks;
-
-            Key = key;
+            Key = DateTime.Now.Ticks;
         }
 
         /// <summary>
@@ -335,14 +331,12 @@ namespace ExtendedInkCanvas.Model {
 
                 // GetBuffer returns the whole internal array, which can be longer than the PNG
                 // itself, so the bytes after the image are saved too.
-                var _buffer = ms.GetBuffer();
-                info.AddValue("ThumbBitmap", _buffer);
+                info.AddValue("ThumbBitmap", ms.GetBuffer());
             }
 
             if (BackgroundBuffer != null)
             {
-                var _backgroundBuffer = BackgroundBuffer.GetBuffer();
-                info.AddValue("BackgroundBuffer", _backgroundBuffer);
+                info.AddValue("BackgroundBuffer", BackgroundBuffer.GetBuffer());
             }
         }
 
