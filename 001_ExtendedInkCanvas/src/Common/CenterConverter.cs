@@ -11,10 +11,10 @@ namespace ExtendedInkCanvas.Common
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // The value must be a boxed double, otherwise the cast throws.
-            var accumulativeHorizontalOffset = (double) value;
+            var size = (double) value;
             // Negative half of the input, for example 120 gives -60, shifting an element back by
             // half its size to centre it.
-            return -(accumulativeHorizontalOffset / 2);
+            return -(size / 2);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

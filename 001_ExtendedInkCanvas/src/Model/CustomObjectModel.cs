@@ -293,9 +293,9 @@ namespace ExtendedInkCanvas.Model
             // E.g. bounds at (120, 80) give X=120, Y=80, and a point at (130, 95) is stored as
             // (10, 15). Hit tests subtract X/Y to match. false leaves the stylus tip shape
             // untransformed.
-            Matrix callbackMatrix = Matrix.Identity;
-            callbackMatrix.Translate(-X, -Y);
-            strokes.Transform(callbackMatrix, false);
+            Matrix translateMatrix = Matrix.Identity;
+            translateMatrix.Translate(-X, -Y);
+            strokes.Transform(translateMatrix, false);
 
             this.Strokes = strokes;
         }
@@ -303,9 +303,9 @@ namespace ExtendedInkCanvas.Model
         public void AddTransformStroke(Stroke stroke)
         {
             // Puts the new stroke into the same local frame using the current X/Y.
-            Matrix callbackMatrix = Matrix.Identity;
-            callbackMatrix.Translate(-X, -Y);
-            stroke.Transform(callbackMatrix, false);
+            Matrix translateMatrix = Matrix.Identity;
+            translateMatrix.Translate(-X, -Y);
+            stroke.Transform(translateMatrix, false);
 
             // Points are appended to the first stroke, so Strokes must hold at least one stroke.
             // Width, Height and OriginWidth/OriginHeight stay as they were.
@@ -615,10 +615,10 @@ namespace ExtendedInkCanvas.Model
                     // several are hit, the one with the higher index in ObjectModels ends up in
                     // SelectedModel, and a model with a lower index than the current holder
                     // returns without claiming it. A holder that is replaced is deselected.
-                    int oldIndex = NowDataModel.ObjectModels.IndexOf(this);
-                    int newIndex = NowDataModel.ObjectModels.IndexOf(e.SelectedModel);
-                    // oldIndex 이 작을수록 (인덱스 순서는 위쪽 그림일 수록 낮음)
-                    if (oldIndex < newIndex)
+                    int thisIndex = NowDataModel.ObjectModels.IndexOf(this);
+                    int holderIndex = NowDataModel.ObjectModels.IndexOf(e.SelectedModel);
+                    // thisIndex 이 작을수록 (인덱스 순서는 위쪽 그림일 수록 낮음)
+                    if (thisIndex < holderIndex)
                     {
                         return;
                     }

@@ -278,8 +278,8 @@ namespace ExtendedInkCanvas.Model {
             // table again.
             _serializingDataModel[this.Key] = this;
 
-            var _buffer = (byte[])info.GetValue("ThumbBitmap", typeof(byte[]));
-            using (var ms = new MemoryStream(_buffer, 0, _buffer.Length, writable: false, publiclyVisible: true))
+            var thumbBytes = (byte[])info.GetValue("ThumbBitmap", typeof(byte[]));
+            using (var ms = new MemoryStream(thumbBytes, 0, thumbBytes.Length, writable: false, publiclyVisible: true))
             {
                 ms.Position = 0;
                 var img = new BitmapImage();
@@ -303,8 +303,8 @@ namespace ExtendedInkCanvas.Model {
             // GetValue throw. The empty catch treats that as a page without a buffered background.
             try
             {
-                var _b = (byte[])info.GetValue("BackgroundBuffer", typeof(byte[]));
-                this.BackgroundBuffer = new MemoryStream(_b, 0, _b.Length, writable: true, publiclyVisible: true);
+                var backgroundBytes = (byte[])info.GetValue("BackgroundBuffer", typeof(byte[]));
+                this.BackgroundBuffer = new MemoryStream(backgroundBytes, 0, backgroundBytes.Length, writable: true, publiclyVisible: true);
             }
             catch
             {
@@ -592,9 +592,9 @@ namespace ExtendedInkCanvas.Model {
         /// </summary>
         internal void EraseEnd() {
             var collectedElements = new Dictionary<CustomObjectModel, StrokeCollection>();
-            foreach (var stroke in _collectedEraseStrokes)
+            foreach (var model in _collectedEraseStrokes)
             {
-                collectedElements.Add(stroke, stroke.Strokes.Clone());
+                collectedElements.Add(model, model.Strokes.Clone());
             }
             if (_collectedEraseOriginStrokes.Count > 0)
             {
@@ -629,10 +629,10 @@ namespace ExtendedInkCanvas.Model {
         /// </summary>
         internal void MeasureEnd() {
             var collectedElements = new Dictionary<CustomObjectModel, MeasureInfo>();
-            foreach (var stroke in _collectedMeasureInfo)
+            foreach (var model in _collectedMeasureInfo)
             {
-                collectedElements.Add(stroke,
-                    new MeasureInfo(stroke.X, stroke.Y, stroke.Width, stroke.Height, stroke.Angle));
+                collectedElements.Add(model,
+                    new MeasureInfo(model.X, model.Y, model.Width, model.Height, model.Angle));
             }
 
             if (_collectedOriginMeasureInfo.Count > 0)
