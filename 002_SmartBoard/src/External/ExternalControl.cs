@@ -446,8 +446,7 @@ namespace SmartBoard.External
                             // The value arrives in seconds. The integer division below turns it
                             // into whole minutes, so 600 s gives 10 and index 1, and 630 s also
                             // gives 10.
-                            int val = (int)Marshal.PtrToStructure(bufferPtr, typeof(int));
-                            m_nDisplayTimeout = val;
+                            m_nDisplayTimeout = (int)Marshal.PtrToStructure(bufferPtr, typeof(int));
 
                             // display timeout has changed, store new value
                             if(m_nDisplayTimeout == 0)

@@ -186,8 +186,7 @@ namespace INFRA
             {
                 // Capture end: re-check the current foreground window
                 case 0x0009:
-                    IntPtr hWinFore = WINAPI.GetForegroundWindow();
-                    CheckForgroundWindow(hWinFore);
+                    CheckForgroundWindow(WINAPI.GetForegroundWindow());
                     break;
                 // Menu, capture start, dialog, scrolling and switch events are ignored
                 case 0x0004:

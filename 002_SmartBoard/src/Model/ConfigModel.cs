@@ -77,8 +77,7 @@ namespace SmartBoard.Model
         {
             if (font.FamilyNames.ContainsKey(System.Windows.Markup.XmlLanguage.GetLanguage(System.Globalization.CultureInfo.CurrentUICulture.Name)) == true)
             {
-                var cultureName = font.FamilyNames[System.Windows.Markup.XmlLanguage.GetLanguage(System.Globalization.CultureInfo.CurrentUICulture.Name)];
-                return cultureName;
+                return font.FamilyNames[System.Windows.Markup.XmlLanguage.GetLanguage(System.Globalization.CultureInfo.CurrentUICulture.Name)];
             }
             else
             { return font.Source; }

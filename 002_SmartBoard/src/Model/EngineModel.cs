@@ -410,8 +410,7 @@ namespace SmartBoard.Model
 
           using (XGraphics gfx = XGraphics.FromPdfPage(page))
             {
-            var pageSize = gfx.PageSize;
-            double pageXSize = pageSize.Width;
+            double pageXSize = gfx.PageSize.Width;
             double pageYSize = gfx.PageSize.Height;
 
             var encoder = new PngBitmapEncoder();
@@ -636,8 +635,7 @@ namespace SmartBoard.Model
         }
       else
         {
-        Matrix m = Matrix.Identity;
-        InkCanvas.DefaultDrawingAttributes.StylusTipTransform = m;
+        InkCanvas.DefaultDrawingAttributes.StylusTipTransform = Matrix.Identity;
         }
 
       InkCanvas.DefaultDrawingAttributes.IsHighlighter = penModel.IsHighlighter;

@@ -237,8 +237,7 @@ namespace SmartBoard.Model
             else
             {
                 // The identity transform removes any brush skew left from a previous pen.
-                Matrix identity = Matrix.Identity;
-                this.InkCanvas.DefaultDrawingAttributes.StylusTipTransform = identity;
+                this.InkCanvas.DefaultDrawingAttributes.StylusTipTransform = Matrix.Identity;
             }
             this.InkCanvas.DefaultDrawingAttributes.IsHighlighter = penModel.IsHighlighter;
             this.InkCanvas.DefaultDrawingAttributes.Width = penModel.ThickWidth;

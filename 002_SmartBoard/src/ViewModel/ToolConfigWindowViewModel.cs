@@ -37,7 +37,7 @@ namespace SmartBoard.ViewModel
             {
                 if (_cmdApply == null)
                 {
-                    _cmdApply = new CommandBase(new Action(OnApply));
+                    _cmdApply = new CommandBase(OnApply);
                 }
 
                 return _cmdApply;
@@ -50,7 +50,7 @@ namespace SmartBoard.ViewModel
             {
                 if (_cmdLogo == null)
                 {
-                    _cmdLogo = new CommandBase(new Action<object>(OnLogo));
+                    _cmdLogo = new CommandBase(OnLogo);
                 }
 
                 return _cmdLogo;
@@ -63,7 +63,7 @@ namespace SmartBoard.ViewModel
             {
                 if (_cmdRestoreDefault == null)
                 {
-                    _cmdRestoreDefault = new CommandBase(new Action(OnRestoreDefault));
+                    _cmdRestoreDefault = new CommandBase(OnRestoreDefault);
                 }
 
                 return _cmdRestoreDefault;
@@ -76,7 +76,7 @@ namespace SmartBoard.ViewModel
             {
                 if (_cmdOpenDirectory == null)
                 {
-                    _cmdOpenDirectory = new CommandBase(new Action<object>(OnOpenDirectory));
+                    _cmdOpenDirectory = new CommandBase(OnOpenDirectory);
                 }
 
                 return _cmdOpenDirectory;
@@ -89,7 +89,7 @@ namespace SmartBoard.ViewModel
             {
                 if (_cmdSaveDirectory == null)
                 {
-                    _cmdSaveDirectory = new CommandBase(new Action<object>(OnSaveDirectory));
+                    _cmdSaveDirectory = new CommandBase(OnSaveDirectory);
                 }
 
                 return _cmdSaveDirectory;
@@ -102,7 +102,7 @@ namespace SmartBoard.ViewModel
             {
                 if (_cmdEmailTest == null)
                 {
-                    _cmdEmailTest = new CommandBase(new Action(OnEmailTest));
+                    _cmdEmailTest = new CommandBase(OnEmailTest);
                 }
 
                 return _cmdEmailTest;
@@ -115,7 +115,7 @@ namespace SmartBoard.ViewModel
             {
                 if (_cmdVersionCheck == null)
                 {
-                    _cmdVersionCheck = new CommandBase(new Action(OnVersionCheck));
+                    _cmdVersionCheck = new CommandBase(OnVersionCheck);
                 }
 
                 return _cmdVersionCheck;
@@ -128,7 +128,7 @@ namespace SmartBoard.ViewModel
             {
                 if (_cmdUpdate == null)
                 {
-                    _cmdUpdate = new CommandBase(new Action(OnUpdate));
+                    _cmdUpdate = new CommandBase(OnUpdate);
                 }
 
                 return _cmdUpdate;
@@ -141,7 +141,7 @@ namespace SmartBoard.ViewModel
             {
                 if (_cmdRestore == null)
                 {
-                    _cmdRestore = new CommandBase(new Action(OnRestore));
+                    _cmdRestore = new CommandBase(OnRestore);
                 }
 
                 return _cmdRestore;

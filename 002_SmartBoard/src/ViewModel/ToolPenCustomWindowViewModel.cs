@@ -129,8 +129,7 @@ namespace SmartBoard.ViewModel {
 				// The casts wrap values outside 0–255, so 256 becomes 0 and 300 becomes 44.
 				// ToString always gives an opaque "#FFRRGGBB": R=255, G=128, B=128 gives
 				// "#FFFF8080". SelectedColor is not updated from the channels.
-				var c = System.Windows.Media.Color.FromRgb((byte) ColorR, (byte) ColorG, (byte) ColorB).ToString();
-				return c;
+				return System.Windows.Media.Color.FromRgb((byte) ColorR, (byte) ColorG, (byte) ColorB).ToString();
 			}
 		}
 

@@ -377,12 +377,10 @@ namespace INFRA.MSAutomation
         {
             // Colour values run from 1 to 4; SelectColorElement indexes its four-entry tables with
             // the value minus 1.
-            if (DebugUtil.IS_TRUE((int)eColorType > 0 && (int)eColorType < 5, "[Error]SelectColor eColorType Range Over"))
+            if (DebugUtil.IS_TRUE(eColorType > PEN_COLOR_TYPE.COLOR_NONE && eColorType < PEN_COLOR_TYPE.COLOR_MAX, "[Error]SelectColor eColorType Range Over"))
             {
                 int startTick = Environment.TickCount;
-                bool bRet = false;
-                bRet = SelectColorPicker(eColorType);
-                return bRet;
+                return SelectColorPicker(eColorType);
             }
             return false;
         }
@@ -505,7 +503,7 @@ namespace INFRA.MSAutomation
         private bool SelectColorPicker(PEN_COLOR_TYPE eColorType)
         {
             bool bRet = false;
-            if (_colorPickerAndThickness != null && (int)eColorType > 0 && (int)eColorType < 5 && _colorPickerAndThickness[0] != null)
+            if (_colorPickerAndThickness != null && eColorType > PEN_COLOR_TYPE.COLOR_NONE && eColorType < PEN_COLOR_TYPE.COLOR_MAX && _colorPickerAndThickness[0] != null)
             {
                 bool bAvailableCheck = false;
                 bAvailableCheck = isAvailableElementCheck(_colorPickerAndThickness[0], "_colorPickerAndThickness Color Available Check");

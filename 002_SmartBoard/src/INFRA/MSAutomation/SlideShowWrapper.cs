@@ -60,7 +60,7 @@ namespace INFRA.MSAutomation
         public override bool SelectColor(PEN_COLOR_TYPE eColorType)
         {
             int[] iColorRGB = new int[] { 0xFFFFFF, 0x000000, 0xFF5200, 0x241CED };
-            if (DebugUtil.IS_TRUE((int)eColorType > 0 && (int)eColorType < 5, "[Error]SelectColor eColorType Range Over"))
+            if (DebugUtil.IS_TRUE(eColorType > PEN_COLOR_TYPE.COLOR_NONE && eColorType < PEN_COLOR_TYPE.COLOR_MAX, "[Error]SelectColor eColorType Range Over"))
             {
                 dynamic oPowerPoint = Marshal.GetActiveObject("PowerPoint.Application");
                 foreach (dynamic oShowWindow in oPowerPoint.SlideShowWindows)

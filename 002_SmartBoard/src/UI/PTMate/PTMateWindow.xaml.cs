@@ -196,7 +196,7 @@ namespace SmartBoard.UI.PTMate
         private void PTMateToolbar_ToolAppListClicked(object sender, EventArgs e)
         {
             _toolAppListWindow.ShowToolbar(sender as FrameworkElement);
-            ExternalControl.Instance.SendButtonControl(0);
+            ExternalControl.Instance.SendButtonControl((int)INFRA.MSAutomation.E_ACTION_TYPE.SEND_POINT);
         }
 
         private void PTMateToolbar_ToolShotClicked(object sender, EventArgs e)
