@@ -175,11 +175,11 @@ namespace SmartBoard.External
                 dynamic objPPT = Activator.CreateInstance(objPPTType);
 
                 objPPT.DisplayAlerts = 1;
-                var pt = objPPT.Presentations;
+                var presentations = objPPT.Presentations;
                 // The last argument 0 opens the presentation without a window.
-                var pt1 = pt.Open(fileName, 1, 0, 0);
+                var presentation = presentations.Open(fileName, 1, 0, 0);
 
-                int count = pt1.Slides.Count;
+                int count = presentation.Slides.Count;
                 // Progress runs as (0, count) before the first slide, then (index, count) after
                 // each slide with index not yet incremented, then (count, count) at the end. With
                 // 3 slides that is 0, 0, 1, 2, 3.
@@ -189,13 +189,13 @@ namespace SmartBoard.External
                 }
                 // SlideWidth and SlideHeight are in points, and doubling gives the pixel size, so
                 // a 720 by 540 slide exports at 1440 by 1080.
-                int width = (int)(pt1.PageSetup.SlideWidth * 2);
-                int height = (int)(pt1.PageSetup.SlideHeight * 2);
+                int width = (int)(presentation.PageSetup.SlideWidth * 2);
+                int height = (int)(presentation.PageSetup.SlideHeight * 2);
 
                 int index = 0;
                 try
                 {
-                    foreach (var slide in pt1.Slides)
+                    foreach (var slide in presentation.Slides)
                     {
                         // A fresh GUID per file means repeated exports into the same folder never
                         // overwrite each other.
@@ -214,10 +214,10 @@ namespace SmartBoard.External
                 {
                     // Close must come before ReleaseComObject, since a released wrapper can no
                     // longer be called. A failed export closes PowerPoint too.
-                    pt1.Close();
-                    Marshal.ReleaseComObject(pt1);
-                    pt1 = null;
-                    Marshal.ReleaseComObject(pt);
+                    presentation.Close();
+                    Marshal.ReleaseComObject(presentation);
+                    presentation = null;
+                    Marshal.ReleaseComObject(presentations);
                     objPPT.Quit();
                     objPPT = null;
                 }

@@ -909,22 +909,22 @@ namespace SmartBoard.Model
                 list.Sort();
                 list.Reverse();
                 
-                System.Version next = System.Version.Parse("0.0.0.0");
+                System.Version fileVersion = System.Version.Parse("0.0.0.0");
                 // The newest version below the running one; the name order alone puts 1.9 above 1.10.
-                System.Version old = next;
+                System.Version old = fileVersion;
                 foreach (string dataFile in list)
                 {
                     // 백업 파일 가져오기.
                     try
                     {
                         string fileNameOnly = System.IO.Path.GetFileNameWithoutExtension(dataFile);
-                        string[] arrFilePaths = fileNameOnly.Split('_');
-                        string version = arrFilePaths[fileNameOnly.Split('_').Length - 1];
-                        next = System.Version.Parse(version);
-                        if (next < System.Version.Parse(this.NowVersion) && next > old)
+                        string[] nameParts = fileNameOnly.Split('_');
+                        string version = nameParts[fileNameOnly.Split('_').Length - 1];
+                        fileVersion = System.Version.Parse(version);
+                        if (fileVersion < System.Version.Parse(this.NowVersion) && fileVersion > old)
                         {
                             _oldVersionFile = dataFile;
-                            old = next;
+                            old = fileVersion;
                         }
                     }
                     catch {
@@ -1065,9 +1065,9 @@ namespace SmartBoard.Model
             return KeyRoot.GetValue(key);
         }
 
-        private void SetValue(string key, object defaultData)
+        private void SetValue(string key, object value)
         {
-            KeyRoot.SetValue(key, defaultData);
+            KeyRoot.SetValue(key, value);
         }
         #endregion Registry method.
 

@@ -229,10 +229,10 @@ namespace SmartBoard.Model
             if (penModel.IsBrush)
             {
                 this.InkCanvas.DefaultDrawingAttributes.StylusTip = StylusTip.Rectangle;
-                Matrix identity = Matrix.Identity;
+                Matrix tipTransform = Matrix.Identity;
                 // A -45 degree skew on x turns the rectangle tip into a slanted nib.
-                identity.Skew(-45.0, 0.0);
-                this.InkCanvas.DefaultDrawingAttributes.StylusTipTransform = identity;
+                tipTransform.Skew(-45.0, 0.0);
+                this.InkCanvas.DefaultDrawingAttributes.StylusTipTransform = tipTransform;
             }
             else
             {

@@ -114,10 +114,10 @@ namespace SmartBoard.Model
             {
                 // Colors cycle every three tabs by position. A tab not in the list has Index 0,
                 // which gives -1 % 3 = -1 and so "White".
-                int num = (Index - 1) % 3;
-                if (num == 0) return "#FF7C99FE";
-                else if (num == 1) return "#FFA4B74D";
-                else if (num == 2) return "#FFE05D6D";
+                int colorIndex = (Index - 1) % 3;
+                if (colorIndex == 0) return "#FF7C99FE";
+                else if (colorIndex == 1) return "#FFA4B74D";
+                else if (colorIndex == 2) return "#FFE05D6D";
                 else return "White";
             }
         }

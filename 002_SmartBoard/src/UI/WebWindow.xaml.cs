@@ -157,11 +157,11 @@ namespace SmartBoard.UI
             var webRect = VisualTreeHelper.GetDescendantBounds(this.web);
             // Config.Monitor is 1-based. A value of 0 or above the screen count throws
             // IndexOutOfRangeException here.
-            var webRect2 = System.Windows.Forms.Screen.AllScreens[Model.Common.Config.Monitor - 1].Bounds;
+            var monitorBounds = System.Windows.Forms.Screen.AllScreens[Model.Common.Config.Monitor - 1].Bounds;
             // Takes the origin from the monitor and the size from the browser, so the capture
             // starts at the monitor's top-left. For example, monitor 2 at (1920,0) with a
             // 1920x1080 browser gives the rect (1920,0,1920,1080).
-            webRect = new Rect(webRect2.Left, webRect2.Top, webRect.Width, webRect.Height);
+            webRect = new Rect(monitorBounds.Left, monitorBounds.Top, webRect.Width, webRect.Height);
             byte[] imgData = Common.Utils.CaptureArea(webRect);
             if (imgData != null)
             {

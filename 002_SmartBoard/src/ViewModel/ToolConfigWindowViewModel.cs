@@ -806,14 +806,14 @@ namespace SmartBoard.ViewModel
         {
 
             // 설정 값 초기화.
-            int penColor = int.Parse(Config.DefaultProperties["Pen1"]);
+            int penIndex = int.Parse(Config.DefaultProperties["Pen1"]);
             int penType = int.Parse(Config.DefaultProperties["Pen1Type"]);
-            // The lookup takes the pen type first and the colour second.
-            Pen1 = Engine.PenWindowViewModel.GetFindPenModel(penType, penColor);
+            // The lookup takes the pen type first and the index second.
+            Pen1 = Engine.PenWindowViewModel.GetFindPenModel(penType, penIndex);
 
-            penColor = int.Parse(Config.DefaultProperties["Pen2"]);
+            penIndex = int.Parse(Config.DefaultProperties["Pen2"]);
             penType = int.Parse(Config.DefaultProperties["Pen2Type"]);
-            Pen2 = Engine.PenWindowViewModel.GetFindPenModel(penType, penColor);
+            Pen2 = Engine.PenWindowViewModel.GetFindPenModel(penType, penIndex);
 
             // The default eraser is stored as an index into Erasers, so an index outside the list
             // throws.

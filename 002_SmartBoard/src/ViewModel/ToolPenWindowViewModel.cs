@@ -463,18 +463,18 @@ namespace SmartBoard.ViewModel
         public PenModel AddCustomPen(string customColor, double customSize)
         {
             PenModel customPen = null;
-            var opacity = 1;
+            var step = 1;
             
             if (SelectedTabIndex == 0)
             {
                 // ColorConverter throws when the colour string cannot be parsed.
-                customPen = new PenModel(opacity, (Color)ColorConverter.ConvertFromString(customColor), customSize, customSize, false, false, true);
+                customPen = new PenModel(step, (Color)ColorConverter.ConvertFromString(customColor), customSize, customSize, false, false, true);
             }
             else if (SelectedTabIndex == 1)
             {
                 // Custom highlighters keep the 1:2 shape of the presets. For example, size 5 gives
                 // a 5×10 tip.
-                customPen = new PenModel(opacity, (Color)ColorConverter.ConvertFromString(customColor), customSize, customSize * 2, true, false, true);
+                customPen = new PenModel(step, (Color)ColorConverter.ConvertFromString(customColor), customSize, customSize * 2, true, false, true);
             }
             else if (SelectedTabIndex == 2)
             {
@@ -482,7 +482,7 @@ namespace SmartBoard.ViewModel
                 // sets the height, so size 0.8 gives 0.5×0.8 and size 4 gives 1×4.
                 double thickness = 1;
                 if (customSize < 1) { thickness = 0.5; }
-                customPen = new PenModel(opacity, (Color)ColorConverter.ConvertFromString(customColor), thickness, customSize, false, true, true);
+                customPen = new PenModel(step, (Color)ColorConverter.ConvertFromString(customColor), thickness, customSize, false, true, true);
             }
 
             // The newest custom pen goes first, and only the four newest are kept.

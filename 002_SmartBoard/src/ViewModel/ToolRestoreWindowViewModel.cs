@@ -57,11 +57,11 @@ namespace SmartBoard.ViewModel
       // kept; otherwise the restored page becomes the selected one.
       if ( SelectedScene != null )
       {
-        SceneModel createScene = Engine.NowDocumentModel.SelectedTab.SceneRestore( SelectedScene );
+        SceneModel restoredScene = Engine.NowDocumentModel.SelectedTab.SceneRestore( SelectedScene );
 
-        if ( createScene != null )
+        if ( restoredScene != null )
         {
-          Engine.NowDocumentModel.SelectedTab.SelectedScene = createScene;
+          Engine.NowDocumentModel.SelectedTab.SelectedScene = restoredScene;
         }
       }
     }

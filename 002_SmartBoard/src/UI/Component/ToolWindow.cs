@@ -338,22 +338,21 @@ namespace SmartBoard.UI.Component
                 if (panel != null)
                 {
                     System.Windows.Point absoluteParentPoint = panel.PointToScreen(new System.Windows.Point(0, 0));
-                    System.Windows.Point originParentPoint = new System.Windows.Point(panel.ActualWidth, panel.ActualHeight);
-                    var parentPS = ps.CompositionTarget.TransformFromDevice;
-                    var abPs = parentPS.Transform(absoluteParentPoint);
-                    ps.CompositionTarget.TransformFromDevice.Transform(originParentPoint);
+                    System.Windows.Point panelSize = new System.Windows.Point(panel.ActualWidth, panel.ActualHeight);
+                    var abPs = ps.CompositionTarget.TransformFromDevice.Transform(absoluteParentPoint);
+                    ps.CompositionTarget.TransformFromDevice.Transform(panelSize);
 
                     // If the panel's right edge is past the monitor's horizontal center, the
                     // palette opens to the left of the panel and sets IsRight; otherwise it starts
                     // at that edge. On a 1920-wide monitor at 0, an edge at 1100 opens leftward.
-                    double endWidth = abPs.X + originParentPoint.X;
+                    double endWidth = abPs.X + panelSize.X;
                     if (endWidth > origin.X + (size.X) / 2)
                     {
                         Left = abPs.X - selfPoint.X;
                         if (this.DataContext != null && this.DataContext is SmartBoard.ViewModel.ToolWindowBase)
                         {
-                            SmartBoard.ViewModel.ToolWindowBase modal = (SmartBoard.ViewModel.ToolWindowBase)this.DataContext;
-                            modal.IsRight = true;
+                            SmartBoard.ViewModel.ToolWindowBase viewModel = (SmartBoard.ViewModel.ToolWindowBase)this.DataContext;
+                            viewModel.IsRight = true;
                         }
                     }
                     else
@@ -361,8 +360,8 @@ namespace SmartBoard.UI.Component
                         Left = endWidth;
                         if (this.DataContext != null && this.DataContext is SmartBoard.ViewModel.ToolWindowBase)
                         {
-                            SmartBoard.ViewModel.ToolWindowBase modal = (SmartBoard.ViewModel.ToolWindowBase)this.DataContext;
-                            modal.IsRight = false;
+                            SmartBoard.ViewModel.ToolWindowBase viewModel = (SmartBoard.ViewModel.ToolWindowBase)this.DataContext;
+                            viewModel.IsRight = false;
                         }
                     }
                 }
@@ -376,8 +375,8 @@ namespace SmartBoard.UI.Component
                         Left = ab.X - selfPoint.X;
                         if (this.DataContext != null && this.DataContext is SmartBoard.ViewModel.ToolWindowBase)
                         {
-                            SmartBoard.ViewModel.ToolWindowBase modal = (SmartBoard.ViewModel.ToolWindowBase)this.DataContext;
-                            modal.IsRight = true;
+                            SmartBoard.ViewModel.ToolWindowBase viewModel = (SmartBoard.ViewModel.ToolWindowBase)this.DataContext;
+                            viewModel.IsRight = true;
                         }
                     }
                     else
@@ -385,8 +384,8 @@ namespace SmartBoard.UI.Component
                         Left = endWidth;
                         if (this.DataContext != null && this.DataContext is SmartBoard.ViewModel.ToolWindowBase)
                         {
-                            SmartBoard.ViewModel.ToolWindowBase modal = (SmartBoard.ViewModel.ToolWindowBase)this.DataContext;
-                            modal.IsRight = false;
+                            SmartBoard.ViewModel.ToolWindowBase viewModel = (SmartBoard.ViewModel.ToolWindowBase)this.DataContext;
+                            viewModel.IsRight = false;
                         }
                     }
                 }

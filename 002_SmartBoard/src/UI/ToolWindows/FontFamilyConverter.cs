@@ -11,14 +11,14 @@ namespace SmartBoard.UI.ToolWindows
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var f1 = (string)value;
+            var fontSource = (string)value;
             // Yields null when nothing matches and throws if two font list entries share a Source,
             // so names must be unique.
-            FontData f = Config.FontList.Where(p => p.Source == f1).SingleOrDefault();
-            if (f != null)
+            FontData font = Config.FontList.Where(p => p.Source == fontSource).SingleOrDefault();
+            if (font != null)
             {
 
-                return f;
+                return font;
             }
 
             // Unknown names show as empty text.
@@ -29,9 +29,9 @@ namespace SmartBoard.UI.ToolWindows
         {
             if (value != null)
             {
-                var f = (FontData)value;
+                var font = (FontData)value;
 
-                return f.Source;
+                return font.Source;
             }
             return Config.FontList.Where(p => p.Source == "Arial").Select(p => p.Source).SingleOrDefault(); ;
         }
